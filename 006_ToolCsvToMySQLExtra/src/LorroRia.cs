@@ -110,7 +110,7 @@ namespace ToolCsvToMySQL_Extra
             DataTable dataTable = new DataTable(myTable.TableName);
             try
             {
-                this.command.CommandText = commandText.Replace(@"\", @"\\");
+                this.command.CommandText = commandText;
                 this.command.Connection = this.conn;
                 dataAdapter.SelectCommand = this.command;
                 dataAdapter.Fill(dataSet);
@@ -128,23 +128,25 @@ namespace ToolCsvToMySQL_Extra
             {
                 if (number == 0)
                 {
-                    command.CommandText = myTable.InsertQuery.Replace(@"\", @"\\");
+                    command.CommandText = myTable.InsertQuery;
                 }
                 else if (number == 1)
                 {
-                    command.CommandText = myTable.DeleteQuery.Replace(@"\", @"\\");
+                    command.CommandText = myTable.DeleteQuery;
                 }
                 else if (number == 2)
                 {
-                    command.CommandText = myTable.UpdateQuery.Replace(@"\", @"\\");
+                    command.CommandText = myTable.UpdateQuery;
                 }
                 command.Connection = conn;
                 command.ExecuteNonQuery();
-                myLogger.Write("Successful execution of: " + command.CommandText);
+                if (myLogger != null)
+                    myLogger.Write("Successful execution of: " + command.CommandText);
             }
             catch (Exception e)
             {
-                myLogger.Write("Exception: Failed execution of: " + command.CommandText + "[Error message: " + e.Message + "]");
+                if (myLogger != null)
+                    myLogger.Write("Exception: Failed execution of: " + command.CommandText + "[Error message: " + e.Message + "]");
                 throw;
             }
         }

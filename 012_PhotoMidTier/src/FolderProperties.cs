@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 
 using PhotoGlobals;
-using PhotoHelpers;
-using PhotoDataAccess;
 
 namespace PhotoMidTier
 {

@@ -69,7 +69,7 @@ namespace PhotoMidTier
 			string strHeader = sbHeader.ToString();
 
 			byte[] bFileHeader = Encoding.UTF8.GetBytes(strHeader);
-			byte[] bBoundary = Encoding.ASCII.GetBytes("\r\n--" + boundaryText + "\r\n");
+			byte[] bBoundary = Encoding.ASCII.GetBytes("\r\n--" + boundaryText + "--\r\n");
 			FileStream fStream = new FileStream(uploadFile, FileMode.Open, FileAccess.Read);
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Globalization;
 using System.Threading;
 using GeoApiLibrary.API;
@@ -31,7 +32,7 @@ namespace GeoApiLibrary.OpenStreetMap
             if (TwoLetterIsoLanguageName.Length > 0)
                 parameters.Add("accept-language", TwoLetterIsoLanguageName);
             
-            var urlBuilder = GetApiUrl("http://nominatim.openstreetmap.org/reverse", parameters);
+            var urlBuilder = GetApiUrl((ConfigurationManager.AppSettings["OpenStreetMapUrl"] ?? "http://nominatim.openstreetmap.org") + "/reverse", parameters);
             var answer = GetJson(urlBuilder);
             return OpenStreetMapAddress.Parse(answer);
         }
@@ -64,7 +65,7 @@ namespace GeoApiLibrary.OpenStreetMap
                 if (timeSinceLastInvoke.TotalMilliseconds < MinInterval)
                     Thread.Sleep(MinInterval - (int)timeSinceLastInvoke.TotalMilliseconds);
             }
-            var urlBuilder = GetApiUrl("http://nominatim.openstreetmap.org/search", parameters);
+            var urlBuilder = GetApiUrl((ConfigurationManager.AppSettings["OpenStreetMapUrl"] ?? "http://nominatim.openstreetmap.org") + "/search", parameters);
             var answer = GetJson(urlBuilder);
 
             LastInvokeTime = DateTimeOffset.Now;

@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Globalization;
 using GeoApiLibrary.API;
 using GeoApiLibrary.Network;
@@ -26,7 +27,7 @@ namespace GeoApiLibrary.Yandex
             if (TwoLetterIsoLanguageName.Length > 0) param.Add("lang", TwoLetterIsoLanguageName);
             param.Add("format", "json");
 
-            var src = GetApiUrl("http://geocode-maps.yandex.ru/1.x/", param);
+            var src = GetApiUrl(ConfigurationManager.AppSettings["YandexGeocoderUrl"] ?? "http://geocode-maps.yandex.ru/1.x/", param);
 
             var json = GetJson(src);
             return YandexAddress.Parse(json);
@@ -42,7 +43,7 @@ namespace GeoApiLibrary.Yandex
             if (TwoLetterIsoLanguageName.Length > 0) param.Add("lang", TwoLetterIsoLanguageName);
             param.Add("format", "json");
 
-            var src = GetApiUrl("http://geocode-maps.yandex.ru/1.x/", param);
+            var src = GetApiUrl(ConfigurationManager.AppSettings["YandexGeocoderUrl"] ?? "http://geocode-maps.yandex.ru/1.x/", param);
 
             var json = GetJson(src);
             return YandexPoint.Parse(json);
