@@ -101,7 +101,7 @@ namespace com.rendaria.lorroria.dao
             this.value = value;
             this.projection = Projections.Property(propertyName);
             this.propertyName = propertyName;
-            typedValue = new TypedValue(NHibernateUtil.String, this.value, EntityMode.Poco);
+            typedValue = new TypedValue(NHibernateUtil.String, this.value);
             this.booleanMode = aBooleanMode;
 
             this.relevanceSort = isRelevancesort;
@@ -114,14 +114,14 @@ namespace com.rendaria.lorroria.dao
             return "MATCH(" + propertyName + ") AGAINST (" + value + (booleanMode ? " IN BOOLEAN MODE)" : ")");
         }
 
-        public override SqlString ToSqlString(ICriteria criteria, ICriteriaQuery criteriaQuery, IDictionary<string, IFilter> enabledFilters)
+        public override SqlString ToSqlString(ICriteria criteria, ICriteriaQuery criteriaQuery)
         {
             SqlStringBuilder builder = new SqlStringBuilder();
 
             SqlString[] columnsNames =
-                CriterionUtil.GetColumnNames(propertyName, projection, criteriaQuery, criteria, enabledFilters);
+                CriterionUtil.GetColumnNames(propertyName, projection, criteriaQuery, criteria);
             SqlString[] columnNames =
-                CriterionUtil.GetColumnNames("fulltextsearch.text", projection, criteriaQuery, criteria, enabledFilters);
+                CriterionUtil.GetColumnNames("fulltextsearch.text", projection, criteriaQuery, criteria);
 
             // Only the first column is used, so the property is expected to map to a single
             // column.

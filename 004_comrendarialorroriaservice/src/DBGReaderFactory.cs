@@ -1,5 +1,4 @@
 using com.rendaria.lorroria.dao;
-using dbgUtility;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,3 @@
-using dbgUtility;
-using DBGWrapper;
 using log4net;
 using NHibernate;
 using System;

@@ -9,7 +9,6 @@ using System.Reflection;
 
 using System.Linq;
 using System.Diagnostics;
-using CIFSClient;
 using log4net;
 
 namespace com.rendaria.lorroria.util {

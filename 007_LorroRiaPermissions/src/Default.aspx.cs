@@ -16,7 +16,6 @@ using NHibernate.Criterion;
 using com.rendaria.lorroria.util;
 using System.Web.Script.Serialization;
 using LorroRiaPermissions.Controls;
-using FineUploaderMVC;
 using NHibernate.Transform;
 using LorroRiaPermissions;
 

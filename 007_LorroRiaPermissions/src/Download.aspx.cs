@@ -87,7 +87,7 @@ namespace LorroRiaPermissions
                                     if (!WebUserContext.IsAllowedViaSets(image, "set.images.preview"))
                                     {
                                         Response.StatusCode = 403;
-                                        Server.Transfer("~/errors/Unauthorized.aspx");
+                                        Server.Transfer("~/Unauthorized.aspx");
                                         return;
                                     }
                                 }
@@ -100,7 +100,7 @@ namespace LorroRiaPermissions
                                     if (!WebUserContext.IsAllowedViaSets(image, "set.images.download"))
                                     {
                                         Response.StatusCode = 403;
-                                        Server.Transfer("~/errors/Unauthorized.aspx");
+                                        Server.Transfer("~/Unauthorized.aspx");
                                         return;
                                     }
                                 }
@@ -225,7 +225,7 @@ namespace LorroRiaPermissions
                     if (!WebUserContext.IsAllowedViaSets(image, "set.images.preview"))
                     {
                         Response.StatusCode = 403;
-                        Server.Transfer("~/errors/Unauthorized.aspx");
+                        Server.Transfer("~/Unauthorized.aspx");
                         return;
                     }
                 }

@@ -11,8 +11,6 @@ using log4net.Appender;
 using log4net.Layout;
 using System.Threading;
 using System.Diagnostics;
-using ServiceStack.CacheAccess;
-using ServiceStack.CacheAccess.Providers;
 using System.Reflection;
 using NHibernate;
 using com.rendaria.lorroria.service;

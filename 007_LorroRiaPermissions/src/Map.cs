@@ -78,9 +78,9 @@ namespace LorroRiaPermissions
                 if (images != null) {
                     images = images.OrderByDescending(x => x.ClientData.GetValueByCriteria(criteria, showScore)).ToList<ImageDBG>();
                     foreach (ImageDBG image in images) {
-                        image.VirtualLowColorParameters = image.ClientData.GetParametersAndValuesForColor(com.rendaria.lorroria.dao.ZoneColor.LOW_COLOR, showScore, showGroup, showModerate);
-                        image.VirtualMiddleColorParameters = image.ClientData.GetParametersAndValuesForColor(com.rendaria.lorroria.dao.ZoneColor.MIDDLE_COLOR, showScore, showGroup, showModerate);
-                        image.VirtualHighColorParameters = image.ClientData.GetParametersAndValuesForColor(com.rendaria.lorroria.dao.ZoneColor.HIGH_COLOR, showScore, showGroup, showModerate);
+                        image.VirtualLowColorParameters = image.ClientData.GetParametersAndValuesForColor(com.rendaria.lorroria.dao.ZoneColor.Cyan, showScore, showGroup, showModerate);
+                        image.VirtualMiddleColorParameters = image.ClientData.GetParametersAndValuesForColor(com.rendaria.lorroria.dao.ZoneColor.Yellow, showScore, showGroup, showModerate);
+                        image.VirtualHighColorParameters = image.ClientData.GetParametersAndValuesForColor(com.rendaria.lorroria.dao.ZoneColor.Red, showScore, showGroup, showModerate);
                         image.VirtualScoreOne = image.ClientData.ScoreOne;
                         image.VirtualScoreTwo = image.ClientData.ScoreTwo;
                     }
@@ -104,7 +104,7 @@ namespace LorroRiaPermissions
                 if (images != null) {
                     return Images[0].ClientData.GetColorByCriteria(criteria, showModerate);
                 } else {
-                    return com.rendaria.lorroria.dao.ZoneColor.NONE; 
+                    return com.rendaria.lorroria.dao.ZoneColor.None; 
                 }
             }
          }

@@ -17,7 +17,6 @@ using NHibernate;
 using NHibernate.Cfg;
 using NHibernate.Criterion;
 using NHibernate.Linq;
-using PhotoMidTier;
 
 namespace LorroRiaPermissions
 {

@@ -744,7 +744,7 @@ namespace LorroRiaPermissions.Controllers
                 }
 
                 output.AppendLine("<tr>");
-                output.AppendLine(String.Join(Environment.NewLine, _sectionContent));
+                output.AppendLine(String.Join(System.Environment.NewLine, _sectionContent));
                 output.AppendLine("</tr>");
 
                 output.AppendLine("</table>");
