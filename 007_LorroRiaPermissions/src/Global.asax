@@ -1,0 +1,1 @@
+<%@ Application Inherits="LorroRiaPermissions.Global" Language="C#" %>
