@@ -12,7 +12,7 @@ namespace com.rendaria.lorroria.service
         public static ImageLog LogCreate(ImageDBG img)
         {
             var imageLog = new ImageLog(img);
-            imageLog.AddedToLorroRia = DateTime.Now.ToString("yyyy-M-d h:m:s");
+            imageLog.AddedToLorroRia = DateTime.Now.ToString("yyyy-M-d H:m:s");
             imageLog.LastDataUpdate = DateTime.Now;
             imageLog.LastFileModification = DateTime.Now;
             imageLog.ViewCount = 0;

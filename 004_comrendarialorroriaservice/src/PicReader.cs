@@ -46,7 +46,7 @@ namespace com.rendaria.lorroria.service
             imageInfo.FNumber = (decimal)ji.FNumber;
             imageInfo.Iso = ji.ISO;
             imageInfo.FocalLength = ji.FocalLength;
-            imageInfo.IsWithFlash = ji.Flash == ExifFlash.No || ji.Flash == ExifFlash.Off;
+            imageInfo.IsWithFlash = !(ji.Flash == ExifFlash.No || ji.Flash == ExifFlash.Off);
             imageInfo.Height = ji.Height;
             imageInfo.Width = ji.Width;
 

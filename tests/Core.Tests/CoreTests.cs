@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Mail;
+using System.Net.Sockets;
+using System.Text;
+using com.rendaria.lorroria.dao;
+using com.rendaria.lorroria.security;
+using com.rendaria.lorroria.service;
+using com.rendaria.lorroria.util;
+using FluentNHibernate.Cfg;
+using MySql.Data.MySqlClient;
+using NHibernate;
+using Xunit;
+
+// Runs against database lorroria_core (db-setup.sh lorroria_core), as the web application (007) calls these classes.
+public class CoreTests
+{
+    const string Db = "SERVER=127.0.0.1;DATABASE=lorroria_core;UID=lorroria;PASSWORD=lorroria;";
+    static readonly string Root = FileUtilsTests.NewDir();
+    static readonly int SmtpPort = FreePort();
+    static readonly ISessionFactory Factory = Build();
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static ISessionFactory Build()
+    {
+        Sql("UPDATE configsettings SET root_directory = @p0, smtp_port = @p1 WHERE users_id = 'DBG_Default_UI_User'", Root, SmtpPort.ToString());
+        var cfg = new NHibernate.Cfg.Configuration();
+        cfg.SetProperty("dialect", "NHibernate.Dialect.MySQL5Dialect");
+        cfg.SetProperty("connection.driver_class", "NHibernate.Driver.MySqlDataDriver");
+        cfg.SetProperty("connection.connection_string", Db);
+        return Fluently.Configure(cfg).Mappings(m => m.FluentMappings.AddFromAssemblyOf<User>()).BuildSessionFactory();
+    }
+
+    static string Sql(string sql, params object[] args)
+    {
+        using (var con = new MySqlConnection(Db))
+        {
+            con.Open();
+            var cmd = new MySqlCommand(sql, con);
+            for (int i = 0; i < args.Length; i++)
+                cmd.Parameters.AddWithValue("@p" + i, args[i]);
+            return Convert.ToString(cmd.ExecuteScalar());
+        }
+    }
+
+    // A little-endian TIFF IFD at offset start: strings as ASCII, doubles as rationals, ints as LONG.
+    static byte[] Ifd(int start, params object[] tagValues)
+    {
+        var head = new MemoryStream();
+        var data = new MemoryStream();
+        var h = new BinaryWriter(head);
+        var d = new BinaryWriter(data);
+        int at = start + 2 + tagValues.Length / 2 * 12 + 4;
+        h.Write((short)(tagValues.Length / 2));
+        for (int i = 0; i < tagValues.Length; i += 2)
+        {
+            h.Write((short)(int)tagValues[i]);
+            object v = tagValues[i + 1];
+            if (v is string) { h.Write((short)2); h.Write(((string)v).Length + 1); h.Write(at + (int)data.Length); d.Write(Encoding.ASCII.GetBytes(v + "\0")); }
+            else if (v is double) { h.Write((short)5); h.Write(1); h.Write(at + (int)data.Length); d.Write((int)((double)v * 10)); d.Write(10); }
+            else { h.Write((short)4); h.Write(1); h.Write((int)v); }
+        }
+        h.Write(0);
+        return head.ToArray().Concat(data.ToArray()).ToArray();
+    }
+
+    static byte[] JpegWithExif()
+    {
+        byte[] exifIfd = Ifd(8, 0x829D, 2.8, 0x8827, 200, 0x9209, 0);
+        var app1 = new MemoryStream();
+        var w = new BinaryWriter(app1);
+        w.Write(Encoding.ASCII.GetBytes("Exif\0\0II"));
+        w.Write((short)42);
+        w.Write(8 + exifIfd.Length);
+        w.Write(exifIfd);
+        w.Write(Ifd(8 + exifIfd.Length, 0x10F, "Acme", 0x110, "Acme Cam 3000", 0x132, "2024:05:06 07:08:09", 0x13B, "Jane Roe", 0x8769, 8));
+        byte[] jpeg = FileUtilsTests.Jpeg(40, 30);
+        int len = (int)app1.Length + 2;
+        return jpeg.Take(2).Concat(new byte[] { 0xFF, 0xE1, (byte)(len >> 8), (byte)len }).Concat(app1.ToArray()).Concat(jpeg.Skip(2)).ToArray();
+    }
+
+    static string Upload(string content)
+    {
+        string file = Path.Combine(FileUtilsTests.NewDir(), "upload.tmp");
+        File.WriteAllText(file, content);
+        return file;
+    }
+
+    [Fact]
+    public void SaveNewImageToDbgStoresJpegAndEps()
+    {
+        using (var session = Factory.OpenSession())
+        {
+            var folder = new FolderService(session, FileUtils.GetPlatformFileUtils()).GetOrCreateFolder("uploads");
+            var service = new ImageService(session, FileUtils.GetPlatformFileUtils());
+            var admin = session.Get<User>(1);
+            string jpeg = Upload("");
+            File.WriteAllBytes(jpeg, JpegWithExif());
+
+            string id = service.SaveNewImageToDbg(jpeg, "photo.jpg", folder, admin).Id.ToString();
+            Assert.True(File.Exists(Path.Combine(Root, "uploads", "photo.jpg")));
+            Assert.Equal(Root.Replace('/', '\\') + "\\uploads\\photo.jpg", Sql("SELECT img_loc FROM images WHERE img_id = @p0", id));
+            Assert.InRange(DateTime.Parse(Sql("SELECT added_to_dbg FROM imagelog WHERE img_id = @p0", id)), DateTime.Now.AddMinutes(-2), DateTime.Now.AddMinutes(1));
+            Assert.Equal("Acme Cam 3000|Acme|2.80|200|40|0|2024-05-06 07:08:09", Sql("SELECT CONCAT_WS('|', camera_model, equip_make, f_number, iso, width, flash_fired, date_taken) FROM imagestdmetadata WHERE img_id = @p0", id));
+            Assert.Equal("Jane Roe", Sql("SELECT author FROM stdattrs WHERE img_id = @p0", id));
+            Assert.Equal("1", Sql("SELECT small_thumb_size > 0 AND large_thumb_size > 0 FROM imagethumbs WHERE img_id = @p0", id));
+            Assert.Contains("uploads photo.jpg Jane Roe Acme Cam 3000", Sql("SELECT text FROM fulltextsearch WHERE img_id = @p0", id));
+
+            string eps = Upload("%!PS-Adobe-3.0 EPSF-3.0\n%%BoundingBox: 0 0 40 30\n1 0 0 setrgbcolor 0 0 40 30 rectfill\nshowpage\n%%EOF\n");
+            var vector = service.SaveNewImageToDbg(eps, "drawing.eps", folder, admin);
+            using (var thumb = System.Drawing.Image.FromStream(new MemoryStream(session.Get<ImageThumb>(vector.Id).SmallThumb)))
+                Assert.Equal(new System.Drawing.Size(95, 71), thumb.Size);
+        }
+    }
+
+    [Fact]
+    public void SaveNewImageToDbgRejectsUnreadableAndMissingFiles()
+    {
+        using (var session = Factory.OpenSession())
+        {
+            var folder = new FolderService(session, FileUtils.GetPlatformFileUtils()).GetOrCreateFolder("rejects");
+            var service = new ImageService(session, FileUtils.GetPlatformFileUtils());
+            Assert.ThrowsAny<Exception>(() => service.SaveNewImageToDbg(Upload("just text"), "notes.txt", folder, null));
+            Assert.Equal("0", Sql("SELECT COUNT(*) FROM images WHERE img_loc LIKE '%notes.txt'"));
+            Assert.Equal("Can't add file missing.jpg to this folder.",
+                Assert.Throws<ImageException>(() => service.SaveNewImageToDbg(Path.Combine(Root, "missing.tmp"), "missing.jpg", folder, null)).Message);
+        }
+    }
+
+    [Fact]
+    public void AddFolderCreatesDirectoryRowsAndRootPermissions()
+    {
+        using (var session = Factory.OpenSession())
+        {
+            var service = new FolderService(session, FileUtils.GetPlatformFileUtils());
+            var folder = service.AddFolder("root", "Home_admin", session.Get<User>(1));
+            string id = folder.Id.ToString();
+
+            Assert.True(Directory.Exists(Path.Combine(Root, "Home_admin")));
+            Assert.Equal(Root + "\\Home_admin|" + id, Sql("SELECT CONCAT_WS('|', folder_fullpath, permissions_parent_id) FROM folders WHERE folder_id = @p0", id));
+            Assert.Equal("True", Sql("SELECT is_a_folder FROM images WHERE folder_id = @p0", id));
+            Assert.Equal("6", Sql("SELECT COUNT(*) FROM permissions p JOIN role_permissions r ON r.permission_id = p.id WHERE p.folder_id = @p0 AND r.role_id = 1", id));
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM permissions WHERE permission_code = @p0", "folder.view." + id));
+
+            Assert.Equal(folder.Id, service.GetOrCreateFolder("Home_admin").Id);
+            Assert.Equal("Folder already exists", Assert.Throws<FolderException>(() => service.AddFolder("root", "Home_admin")).Message);
+            Assert.Equal("Invalid parent folder id", Assert.Throws<FolderException>(() => service.AddFolder("top", "x")).Message);
+        }
+    }
+
+    [Fact]
+    public void EmailNotifierSendsEveryMailThroughConfiguredSmtp()
+    {
+        string mailDir = Path.Combine(FileUtilsTests.NewDir(), "mail");
+        using (var session = Factory.OpenSession())
+        {
+            var notifier = UserContext.GetEmailNotifier(session);
+            var admin = session.Get<User>(1);
+            using (SmtpSink.Server.Start(SmtpPort, mailDir))
+            {
+                notifier.SendNewUserEmail(admin, "pw-new");
+                notifier.SendEditUserPasswordEmail(admin, "pw-edit");
+                notifier.SendPasswordResetEmail(admin, "pw-reset");
+                notifier.SendRegistrationActivationEmail(admin, "http://127.0.0.1/activate");
+                notifier.SendTestEmail(admin);
+            }
+            Assert.Throws<SmtpException>(() => notifier.SendPasswordResetEmail(admin, "pw"));
+            session.Close();
+            Assert.Throws<ApplicationException>(() => UserContext.GetEmailNotifier(session));
+        }
+
+        var mails = Directory.GetFiles(mailDir).OrderBy(f => f).Select(File.ReadAllText).ToList();
+        Assert.Equal(5, mails.Count);
+        Assert.All(mails, m => Assert.Contains("From: lorroria@localhost\r\nTo: admin@localhost", m));
+        var expected = new[] { "Your new LorroRia Account|Temporary Password: pw-new", "Your LorroRia Account was updated|Temporary Password: pw-edit",
+            "New LorroRia Password|Password: pw-reset", "Account Activation for LorroRia|http://127.0.0.1/activate", "LorroRia Test Email|Hello, Administrator" };
+        for (int i = 0; i < expected.Length; i++)
+        {
+            Assert.Contains("Subject: " + expected[i].Split('|')[0], mails[i]);
+            Assert.Contains(expected[i].Split('|')[1], mails[i]);
+        }
+    }
+
+    [Fact]
+    public void ClientDataGivesZoneScoresAndColours()
+    {
+        string img = Sql("INSERT INTO images (img_loc, img_state) VALUES ('C:\\\\maps\\\\site.jpg', 'online'); SELECT LAST_INSERT_ID()");
+        foreach (var field in new[] { "Zone=North", "ScoreOne=7", "Noise=95", "GroupA=85", "Temp=50" })
+        {
+            string def = Sql("INSERT INTO custom_metadata_definition (label) VALUES (@p0); SELECT LAST_INSERT_ID()", field.Split('=')[0]);
+            Sql("INSERT INTO imagescustommetadata (img_id, custom_metadata_definition_id, data_value) VALUES (@p0, @p1, @p2)", img, def, field.Split('=')[1]);
+        }
+        using (var session = Factory.OpenSession())
+        {
+            var data = session.Get<ImageDBG>(int.Parse(img)).ClientData;
+            Assert.Equal("North", data.ZoneName);
+            Assert.Equal(7, data.ScoreOne);
+            Assert.Equal(ZoneColor.Red, data.GetColorByCriteria("Noise", true));
+            Assert.Equal(ZoneColor.Yellow, data.GetColorByCriteria("GroupA", true));
+            Assert.Equal(ZoneColor.None, data.GetColorByCriteria("Zone", true));
+            Assert.Equal(0, data.GetValueByCriteria("Noise", false));
+            Assert.Equal(85, data.GetValueByCriteria("GroupA", false));
+            Assert.Equal(new Dictionary<string, double> { { "Temp", 50 } }, data.GetParametersAndValuesForColor(ZoneColor.Cyan, true, true, true));
+        }
+    }
+}
