@@ -118,6 +118,7 @@ namespace LorroRiaPermissions
             foreach (RepeaterItem item in rptPermissionGroups.Items)
             {
                 var ckb = item.FindControl("ckbListPermissions") as CheckBoxList;
+                MonoWebUtil.setCheckBoxStates(ckb, this, Request);
                 foreach (ListItem ckbItem in ckb.Items)
                 {
                     if (ckbItem.Selected)

@@ -22,6 +22,13 @@ namespace LorroRiaPermissions.Controls
             }
         }
 
+        // The template is instantiated at Init, so the page's fields for its controls are set by Page_Load.
+        protected override void OnInit(System.EventArgs e)
+        {
+            EnsureChildControls();
+            base.OnInit(e);
+        }
+
         protected override void CreateChildControls()
         {
             Control container = new Control();
