@@ -48,7 +48,7 @@ namespace com.rendaria.lorroria.service
             if (!fullrootpath.EndsWith("\\"))
                 fullrootpath += "\\";
 
-            var foldname = fullrootpath + path;
+            var foldname = (fullrootpath + path).Replace("/", "\\");
 
             Folder resFolder = session.CreateCriteria<Folder>()
             .Add(Restrictions.Eq("FullPath", foldname))
@@ -108,7 +108,7 @@ namespace com.rendaria.lorroria.service
             if (!rootpath.EndsWith("\\"))
             rootpath += "\\";
 
-            newFolder.FullPath = rootpath + name;
+            newFolder.FullPath = (rootpath + name).Replace("/", "\\");
 
             try
             {

@@ -159,7 +159,7 @@ public class WebUserContext
     {
       if ( CurrentUser != null )
       {
-        if ( CurrentUser.UserRoles.Where( x => x.Id == 1 ).Count() > 0 ) return true;
+        if ( CurrentUser.UserRoles.Where( x => x.Role.Id == 1 ).Count() > 0 ) return true;
         if ( CurrentUser.UserRoles.Where( x => x.Role.RolePermissions.Where( y => y.Permission.PermissionCode == permissionCode ).Count() > 0 ).Count() > 0 ) return true;
       }
       return false;
