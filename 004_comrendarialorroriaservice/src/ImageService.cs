@@ -89,10 +89,10 @@ namespace com.rendaria.lorroria.service
                 img.VideoStatus = "";
             }
 
-            var reader = DBGReaderFactory.GetReader(sourceFilePath, filename);
             session.BeginTransaction();
             try
             {
+                var reader = DBGReaderFactory.GetReader(sourceFilePath, filename);
                 session.Save(img);
                 session.Flush();
 

@@ -16,13 +16,15 @@ namespace com.rendaria.lorroria.util {
         /// the given top and bottom margins (e.g. "2cm").
         /// </summary>
         public byte[] ConvertToPdf(string html, string footerHtml, string headerHtml, string marginTop, string marginBottom) {
+            // Messages stay on one line: the web app passes them on as the HTTP status text.
             if (shutDown)
-                throw new ObjectDisposedException("WkHtmlConverter");
+                throw new ObjectDisposedException(null, "The wkhtmltopdf converter has been shut down.");
             started = true;
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             try {
-                string args = "-q -T " + marginTop + " -B " + marginBottom;
+                // The report's images are local files (copied into files/tempDownload), which wkhtmltopdf 0.12.6 blocks unless told.
+                string args = "-q --enable-local-file-access -T " + marginTop + " -B " + marginBottom;
                 if (headerHtml != null)
                     args += " --header-html \"" + WriteHtml(dir, "header.html", headerHtml) + "\"";
                 if (footerHtml != null)
@@ -38,7 +40,7 @@ namespace com.rendaria.lorroria.util {
                     string output = process.StandardError.ReadToEnd();
                     process.WaitForExit();
                     if (!File.Exists(pdf))
-                        throw new InvalidOperationException("wkhtmltopdf failed: " + output);
+                        throw new InvalidOperationException("wkhtmltopdf failed: " + output.Trim().Replace('\n', ' '));
                 }
                 return File.ReadAllBytes(pdf);
             } finally {

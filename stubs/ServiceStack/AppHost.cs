@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Web;
 using Funq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using ServiceStack.Common.Web;
@@ -118,10 +119,14 @@ namespace ServiceStack.WebHost.Endpoints
             var host = AppHostBase.Instance;
             var req = context.Request;
             var res = context.Response;
+            // Like ServiceStack.Text: camelCase names only for properties (dictionary keys stay), enums by name;
+            // an entity met again below itself (NHibernate back references) is left out instead of looping.
             var settings = new JsonSerializerSettings
             {
                 NullValueHandling = NullValueHandling.Ignore,
-                ContractResolver = JsConfig.EmitCamelCaseNames ? new CamelCasePropertyNamesContractResolver() : new DefaultContractResolver()
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                Converters = { new StringEnumConverter() },
+                ContractResolver = JsConfig.EmitCamelCaseNames ? new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() } : new DefaultContractResolver()
             };
             res.ContentType = host.Config.DefaultContentType;
             try
