@@ -148,7 +148,7 @@ public class CoreTests
             string id = folder.Id.ToString();
 
             Assert.True(Directory.Exists(Path.Combine(Root, "Home_admin")));
-            Assert.Equal(Root + "\\Home_admin|" + id, Sql("SELECT CONCAT_WS('|', folder_fullpath, permissions_parent_id) FROM folders WHERE folder_id = @p0", id));
+            Assert.Equal((Root + "\\Home_admin").Replace("/", "\\") + "|" + id, Sql("SELECT CONCAT_WS('|', folder_fullpath, permissions_parent_id) FROM folders WHERE folder_id = @p0", id));
             Assert.Equal("True", Sql("SELECT is_a_folder FROM images WHERE folder_id = @p0", id));
             Assert.Equal("6", Sql("SELECT COUNT(*) FROM permissions p JOIN role_permissions r ON r.permission_id = p.id WHERE p.folder_id = @p0 AND r.role_id = 1", id));
             Assert.Equal("1", Sql("SELECT COUNT(*) FROM permissions WHERE permission_code = @p0", "folder.view." + id));

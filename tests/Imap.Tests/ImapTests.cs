@@ -114,7 +114,7 @@ public class ImapTests
         string inbox = Path.Combine(root, "Inbox_alice");
         Assert.Equal(new[] { "blue.JPG", "red.jpg" }, Directory.GetFiles(inbox).Select(Path.GetFileName).OrderBy(n => n).ToArray());
         Assert.Equal("2", Query("SELECT COUNT(*) FROM images WHERE is_a_folder = 0"));
-        Assert.Equal(Query("SELECT folder_id FROM folders WHERE folder_fullpath = @p0", root + "\\Inbox_alice"),
+        Assert.Equal(Query("SELECT folder_id FROM folders WHERE folder_fullpath = @p0", (root + "\\Inbox_alice").Replace('/', '\\')),
             Query("SELECT folder_id FROM images WHERE img_loc = @p0", (root + "\\Inbox_alice\\red.jpg").Replace('/', '\\')));
         // Every mail was read, so a second run finds nothing new.
         Assert.Equal(0, Service().TestIMAPConnection("127.0.0.1", Box, BoxPassword, "993"));
