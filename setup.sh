@@ -5,4 +5,4 @@ apt-get update
 DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends \
   mono-complete mono-fastcgi-server4 nginx-light mariadb-server xvfb xauth openbox xdotool imagemagick libgdiplus \
   libmono-system-web-mvc3.0-cil libmono-system-web-razor2.0-cil libmono-system-web-webpages2.0-cil \
-  ghostscript wkhtmltopdf poppler-utils fonts-dejavu-core dovecot-imapd openssl curl
+  ghostscript wkhtmltopdf poppler-utils fonts-dejavu-core dovecot-imapd openssl curl procps
