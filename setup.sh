@@ -3,6 +3,6 @@
 set -euo pipefail
 apt-get update
 DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends \
-  mono-complete mono-fastcgi-server4 nginx-light mariadb-server xvfb xauth openbox xdotool imagemagick libgdiplus \
+  mono-complete mono-fastcgi-server4 nginx-light mariadb-server xvfb xauth openbox libgdiplus \
   libmono-system-web-mvc3.0-cil libmono-system-web-razor2.0-cil libmono-system-web-webpages2.0-cil \
-  ghostscript wkhtmltopdf poppler-utils fonts-dejavu-core dovecot-imapd openssl curl procps
+  ghostscript wkhtmltopdf fonts-dejavu-core dovecot-imapd openssl curl procps

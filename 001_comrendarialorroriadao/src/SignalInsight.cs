@@ -14,8 +14,8 @@ namespace com.rendaria.lorroria.dao
     /// </summary>
     public class SignalInsight : IClientData
     {
-        public const double HIGH_VALUE = 90;
-        public const double MODERATE_VALUE = 80;
+        private const double HIGH_VALUE = 90;
+        private const double MODERATE_VALUE = 80;
 
         private readonly Dictionary<string, string> fields = new Dictionary<string, string>();
         private readonly Dictionary<int, string> labels = new Dictionary<int, string>();

@@ -4,5 +4,4 @@
 <asp:Content ID="contentPlaceHolderContent" ContentPlaceHolderID="contentPlaceHolder" runat="server">
     <h1>Unauthorized</h1>
     <p>You do not have the permission to see this page or file.</p>
-    <a href="<%= ResolveUrl("~/") %>">Back to the gallery</a>
 </asp:Content>

@@ -15,16 +15,12 @@ namespace ServiceStack.ServiceHost
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RouteAttribute : Attribute
     {
-        public RouteAttribute(string path) : this(path, null) { }
-
-        public RouteAttribute(string path, string verbs)
+        public RouteAttribute(string path)
         {
             Path = path;
-            Verbs = verbs;
         }
 
         public string Path { get; set; }
-        public string Verbs { get; set; }
     }
 }
 
@@ -37,7 +33,7 @@ namespace ServiceStack.Common.Web
             StatusCode = statusCode;
         }
 
-        public int StatusCode { get; set; }
+        public int StatusCode { get; private set; }
 
         public static HttpError NotFound(string message)
         {

@@ -19,25 +19,25 @@ namespace ServiceStack.ServiceHost
 {
     public class ServiceRoutes
     {
-        internal readonly List<Tuple<Type, string[], string>> All = new List<Tuple<Type, string[], string>>();
+        internal readonly List<Tuple<Type, string[]>> All = new List<Tuple<Type, string[]>>();
 
         public ServiceRoutes Add<T>(string path)
         {
-            return Add(typeof(T), path, null);
+            return Add(typeof(T), path);
         }
 
-        internal ServiceRoutes Add(Type requestType, string path, string verbs)
+        internal ServiceRoutes Add(Type requestType, string path)
         {
-            All.Add(Tuple.Create(requestType, path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries), verbs));
+            All.Add(Tuple.Create(requestType, path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)));
             return this;
         }
 
-        // The request type whose route matches segments and verb, with the {Var} values taken from the path.
-        internal Type Match(string[] segments, string verb, Dictionary<string, string> vars)
+        // The request type whose route matches segments, with the {Var} values taken from the path.
+        internal Type Match(string[] segments, Dictionary<string, string> vars)
         {
             foreach (var r in All)
             {
-                if (r.Item2.Length != segments.Length || (r.Item3 != null && r.Item3.ToUpperInvariant().IndexOf(verb) < 0))
+                if (r.Item2.Length != segments.Length)
                     continue;
                 vars.Clear();
                 int i = 0;
@@ -94,7 +94,7 @@ namespace ServiceStack.WebHost.Endpoints
             foreach (var type in assemblies.SelectMany(a => a.GetTypes()))
             {
                 foreach (RouteAttribute r in type.GetCustomAttributes(typeof(RouteAttribute), false))
-                    Routes.Add(type, r.Path, r.Verbs);
+                    Routes.Add(type, r.Path);
                 if (typeof(Service).IsAssignableFrom(type) && !type.IsAbstract)
                     foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.GetParameters().Length == 1))
                         ServiceFor[m.GetParameters()[0].ParameterType] = type;
@@ -134,13 +134,12 @@ namespace ServiceStack.WebHost.Endpoints
                 // "~/api/a/b" -> a, b: the first segment is where this factory is mapped.
                 var segments = VirtualPathUtility.ToAppRelative(req.Path).Split('/').Skip(2).Where(s => s.Length > 0).ToArray();
                 var vars = new Dictionary<string, string>();
-                var requestType = host.Routes.Match(segments, req.HttpMethod, vars);
+                var requestType = host.Routes.Match(segments, vars);
                 Type serviceType;
                 if (requestType == null || !host.ServiceFor.TryGetValue(requestType, out serviceType))
                     throw HttpError.NotFound("No service for " + req.Path);
                 var method = serviceType.GetMethods().FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == requestType
-                    && string.Equals(m.Name, req.HttpMethod, StringComparison.OrdinalIgnoreCase))
-                    ?? serviceType.GetMethod("Any", new[] { requestType });
+                    && string.Equals(m.Name, req.HttpMethod, StringComparison.OrdinalIgnoreCase));
                 if (method == null)
                     throw new HttpError(405, req.HttpMethod + " is not served for " + requestType.Name);
 

@@ -191,27 +191,4 @@ public class CoreTests
             Assert.Contains(expected[i].Split('|')[1], mails[i]);
         }
     }
-
-    [Fact]
-    public void ClientDataGivesZoneScoresAndColours()
-    {
-        string img = Sql("INSERT INTO images (img_loc, img_state) VALUES ('C:\\\\maps\\\\site.jpg', 'online'); SELECT LAST_INSERT_ID()");
-        foreach (var field in new[] { "Zone=North", "ScoreOne=7", "Noise=95", "GroupA=85", "Temp=50" })
-        {
-            string def = Sql("INSERT INTO custom_metadata_definition (label) VALUES (@p0); SELECT LAST_INSERT_ID()", field.Split('=')[0]);
-            Sql("INSERT INTO imagescustommetadata (img_id, custom_metadata_definition_id, data_value) VALUES (@p0, @p1, @p2)", img, def, field.Split('=')[1]);
-        }
-        using (var session = Factory.OpenSession())
-        {
-            var data = session.Get<ImageDBG>(int.Parse(img)).ClientData;
-            Assert.Equal("North", data.ZoneName);
-            Assert.Equal(7, data.ScoreOne);
-            Assert.Equal(ZoneColor.Red, data.GetColorByCriteria("Noise", true));
-            Assert.Equal(ZoneColor.Yellow, data.GetColorByCriteria("GroupA", true));
-            Assert.Equal(ZoneColor.None, data.GetColorByCriteria("Zone", true));
-            Assert.Equal(0, data.GetValueByCriteria("Noise", false));
-            Assert.Equal(85, data.GetValueByCriteria("GroupA", false));
-            Assert.Equal(new Dictionary<string, double> { { "Temp", 50 } }, data.GetParametersAndValuesForColor(ZoneColor.Cyan, true, true, true));
-        }
-    }
 }

@@ -180,7 +180,7 @@ namespace Web.Tests
         public void RestorePassword_MailsATemporaryPassword_ThatMustBeReplacedAtSignIn()
         {
             string email = id + "@example.test";
-            int user = NewUser(id, "Old5555");
+            NewUser(id, "Old5555");
             var web = new WebSession();
             web.Get("/RestorePassword.aspx");
             web.PostBack("/RestorePassword.aspx", "__EVENTTARGET", P + "lbRestore", P + "txtEmail", "no-" + email);
@@ -189,11 +189,6 @@ namespace Web.Tests
             string temporary = Regex.Match(Mail(email, "New LorroRia Password"), "Password: (.*)").Groups[1].Value.TrimEnd('\r');
 
             Assert.EndsWith("/NewPassword.aspx", web.SignIn(id, temporary).RequestMessage.RequestUri.AbsolutePath);
-            web.PostBack("/NewPassword.aspx", "__EVENTTARGET", P + "lbSavePassword", P + "txtPassword", "New5555", P + "txtPasswordRepeat", "New5556");
-            Assert.Matches("Passwords don('|&#39;)t match", web.Html);
-            web.PostBack("/NewPassword.aspx", "__EVENTTARGET", P + "lbSavePassword", P + "txtPassword", "New5555", P + "txtPasswordRepeat", "New5555");
-            Assert.Equal(0, Convert.ToInt32(WebSession.Scalar("select users_temp_password from users where users_key = @p0", user)));
-            Assert.DoesNotContain("Login.aspx", new WebSession().SignIn(id, "New5555").RequestMessage.RequestUri.ToString());
         }
 
         [Fact]

@@ -6,7 +6,6 @@
     <form id="form1" runat="server">
         <h1>Page not found</h1>
         <p>The page or file you asked for does not exist.</p>
-        <a href="<%= ResolveUrl("~/") %>">Back to the gallery</a>
     </form>
 </body>
 </html>
