@@ -418,7 +418,7 @@ namespace ToolCsvToMySQL_Extra {
                                             if (!lorroRia.IsPathExists(myTables[1], img_loc) && lorroRia.IsPathExists(myTables[1], substr)) {
                                                 img_id++;
                                                 myTables[i].SetPrmKey(img_id);
-                                                myTables[i].SetFrnKey(folder_id);
+                                                myTables[i].SetFrnKey(lorroRia.GetFolderId(myTables[0], substr));
                                                 lorroRia.CRUD(myTables[i], 0, myLogger);
                                                 ImagesCount++;
                                                 InsertedCount++;
@@ -522,12 +522,13 @@ namespace ToolCsvToMySQL_Extra {
             openFileDialog1.FileName = null;
             DialogResult result = openFileDialog1.ShowDialog();
             if (result == DialogResult.OK) {
-                textFileName.Text = openFileDialog1.InitialDirectory + openFileDialog1.FileName;
+                string fileName = openFileDialog1.FileName.Replace('/', '\\');
+                textFileName.Text = openFileDialog1.InitialDirectory + fileName;
                 Reset2();
                 UpdateStatistics2();
 
                 //delete data with missing images file
-                ClearDirectory(openFileDialog1.FileName);
+                ClearDirectory(fileName);
 
                 textFileName.Focus();
                 textFileName.SelectionStart = textFileName.Text.Length;
@@ -752,7 +753,7 @@ namespace ToolCsvToMySQL_Extra {
             // GetFiles takes one pattern per call, so each extension is queried separately. Only
             // the CSV's own folder is searched.
             foreach (string format in formats)
-                photosDirectory.AddRange(Directory.GetFiles(textFileName.Text.Substring(0, textFileName.Text.LastIndexOf(@"\")), format, SearchOption.TopDirectoryOnly));
+                photosDirectory.AddRange(Directory.GetFiles(textFileName.Text.Substring(0, textFileName.Text.LastIndexOf(@"\")), format, SearchOption.TopDirectoryOnly).Select(f => f.Replace('/', '\\')));
 
             foreach (string photoCSV in photosCSV)
             {
