@@ -275,12 +275,12 @@ CREATE TABLE recent_activity (
   license_id INT NULL
 );
 
--- Rows the code reads by fixed key.
+-- Rows the web app reads: version, default settings, built-in roles, permission codes and groups.
 INSERT INTO appinfo (db_version, pgm_version, version_desc) VALUES (1.0, '1.0.0', 'Initial schema');
 INSERT INTO configsettings (users_id, smtp_relay, smtp_port, smtp_sender, sets_name, client_settings1)
   VALUES ('DBG_Default_UI_User', '127.0.0.1', '25', 'lorroria@localhost', 'Sets', 'Group=;Moderate=;Score=');
-INSERT INTO license_type_desc (license_type_id, license_type_desc) VALUES (1, 'Administrator'), (2, 'Read-Only'), (3, 'Trial');
-INSERT INTO roles (id, role_name, role_type, description, is_default) VALUES (1, 'superadmin', 'B', 'Built-in administrators', 0);
+INSERT INTO roles (id, role_name, role_type, description, is_default) VALUES (1, 'superadmin', 'B', 'Built-in administrators', 0),
+  (2, 'anonymous', 'B', 'Built-in anonymous users', 0);
 INSERT INTO folder_permissions (folder_permission_code, folder_permission_name) VALUES
   ('folder.view', 'View folder'), ('folder.preview', 'Preview images'), ('folder.download', 'Download images'),
   ('folder.add', 'Add images'), ('folder.webUpload', 'Upload images'), ('folder.setPermissions', 'Set permissions'),

@@ -61,6 +61,7 @@ namespace com.rendaria.lorroria.service
                     imap.SelectInbox();
 
                     var emails = imap.Search(Flag.Unseen);
+                    imap.Close();
                     log.InfoFormat("IMAP test succeeded. {0} unread emails found.", emails.Count);
                     log.Info("--------------- IMAP TEST COMPLETED: SUCCESS ---------------");
                     return emails.Count();

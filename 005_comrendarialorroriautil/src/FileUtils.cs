@@ -326,7 +326,7 @@ namespace com.rendaria.lorroria.util {
                         // found.
                         if (((dirs.Length - aPresetFolders.Count) > maxFolders) && ((dirs.Length - fCount - aPresetFolders.Count) > foldersLeft)) {
                             log.Debug("Deleting folder: " + adir.Name);
-                            adir.Delete();
+                            adir.Delete(true);
                             fCount++;
                         }
                     }

@@ -41,8 +41,37 @@
         });
     }
     function selectFolder(id) {
-        document.getElementById('<%= hdnSelectedFolder.ClientID %>').value = id;
+        select(id, '', '');
+    }
+    // Sets: the groups and their sets come from api/virtualsets; a group is chosen as "g<id>", a set as "s<id>".
+    // "All" (hdnSelectedDB) searches everything the user may see.
+    function select(folder, set, db) {
+        document.getElementById('<%= hdnSelectedFolder.ClientID %>').value = folder;
+        document.getElementById('<%= hdnSelectedSet.ClientID %>').value = set;
+        document.getElementById('<%= hdnSelectedDB.ClientID %>').value = db;
         __doPostBack('<%= lbSearch.UniqueID %>', '');
+    }
+    function setLink(item) {
+        var li = document.createElement('li');
+        var a = document.createElement('a');
+        a.href = '#'; a.textContent = item.name;
+        a.onclick = function () { select('', item.type + item.id, ''); return false; };
+        li.appendChild(a);
+        return li;
+    }
+    function loadSets() {
+        document.getElementById('setsName').textContent = document.getElementById('<%= hdnSetsName.ClientID %>').value;
+        var x = new XMLHttpRequest();
+        x.open('GET', '<%= ResolveUrl("~/api/virtualsets") %>', true);
+        x.onload = function () {
+            JSON.parse(x.responseText).forEach(function (g) {
+                var li = setLink(g), sub = document.createElement('ul');
+                (g.sets || []).forEach(function (s) { sub.appendChild(setLink(s)); });
+                li.appendChild(sub);
+                document.getElementById('setList').appendChild(li);
+            });
+        };
+        x.send();
     }
     function addFolder() {
         var parent = document.getElementById('<%= hdnSelectedFolder.ClientID %>').value;
@@ -60,7 +89,7 @@
         document.getElementById('<%= dwnldButtonId.ClientID %>').value = id;
         __doPostBack('<%= lbDownloadFile.UniqueID %>', '');
     }
-    window.onload = function () { loadFolders(document.getElementById('folderTree'), 'root'); };
+    window.onload = function () { loadFolders(document.getElementById('folderTree'), 'root'); loadSets(); };
 </script>
 </asp:Content>
 <asp:Content ID="contentPlaceHolderContent" ContentPlaceHolderID="contentPlaceHolder" runat="server">
@@ -68,6 +97,11 @@
     <div class="folders">
         <a href="#" onclick="selectFolder('0'); return false;">All Folders</a>
         <ul id="folderTree"></ul>
+    </div>
+    <div class="sets">
+        <h3 id="setsName"></h3>
+        <a href="#" onclick="select('', '', '1'); return false;">All</a>
+        <ul id="setList"></ul>
     </div>
     <input type="hidden" id="hdnSelectedFolder" runat="server" />
     <input type="hidden" id="hdnSelectedSet" runat="server" />

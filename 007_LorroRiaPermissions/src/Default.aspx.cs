@@ -457,9 +457,11 @@ namespace LorroRiaPermissions
                         collectionImages = collectionImages.OrderByDescending((x) => x.FileName).ToList();
                     }
 
-                    collectionImages = collectionImages
-                        .Skip((pgnSearchResults.CurrentPage - 1) * pgnSearchResults.ItemsOnPage)
-                        .Take(pgnSearchResults.ItemsOnPage).ToList();
+                    if(viewsSidebar.CurrentView.ShowGalleryView) {
+                        collectionImages = collectionImages
+                            .Skip((pgnSearchResults.CurrentPage - 1) * pgnSearchResults.ItemsOnPage)
+                            .Take(pgnSearchResults.ItemsOnPage).ToList();
+                    }
                 }
 
                 if (collectionImages.Count == 0)

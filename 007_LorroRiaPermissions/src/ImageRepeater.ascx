@@ -35,4 +35,16 @@
         };
         reader.readAsDataURL(file);
     }
+    // Asks api/video/retry to process the video again, then searches again to show its new status.
+    function postVideoRetryRequest(id) {
+        var x = new XMLHttpRequest();
+        x.open('POST', '<%= ResolveUrl("~/api/video/retry") %>', true);
+        x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');
+        x.onload = function () {
+            var answer = JSON.parse(x.responseText);
+            if (answer.status != 'ok') alert(answer.message);
+            __doPostBack('<%= NamingContainer.FindControl("lbSearch").UniqueID %>', '');
+        };
+        x.send(JSON.stringify({ Id: id }));
+    }
 </script>

@@ -14,6 +14,10 @@ namespace LorroRiaPermissions
     {
         protected void Page_Load(object sender, EventArgs e){
             if (!Page.IsPostBack){
+                if (User.IsInRole("TempPassword")){
+                    Response.Redirect("~/NewPassword.aspx");
+                }
+
                 if (Request.IsAuthenticated && string.IsNullOrEmpty(Request.QueryString["ReturnUrl"])){
                     Response.Redirect("~/");
                 }

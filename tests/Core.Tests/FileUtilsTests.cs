@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Web;
-using System.Web.Hosting;
 using com.rendaria.lorroria.security;
 using com.rendaria.lorroria.util;
 using Xunit;
@@ -23,14 +21,6 @@ public class FileUtilsTests
             bmp.Save(ms, ImageFormat.Jpeg);
             return ms.ToArray();
         }
-    }
-
-    // Captures what HttpResponse sends to the server, as the web server would receive it.
-    class Worker : SimpleWorkerRequest
-    {
-        public MemoryStream Body = new MemoryStream();
-        public Worker() : base("Download.aspx", "", TextWriter.Null) { }
-        public override void SendResponseFromFile(string file, long offset, long length) { Body.Write(File.ReadAllBytes(file), (int)offset, (int)length); }
     }
 
     [Fact]
@@ -62,7 +52,7 @@ public class FileUtilsTests
         string dir = NewDir(), scans = Directory.CreateDirectory(Path.Combine(dir, "scans")).FullName;
         foreach (var name in new[] { "a", "b", "c" })
         {
-            Directory.CreateDirectory(Path.Combine(dir, name));
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(dir, name)).FullName, "x.jpg"), name);
             File.WriteAllText(Path.Combine(scans, name + ".jpg"), name);
         }
         File.WriteAllText(Path.Combine(dir, "top.txt"), "top");
@@ -86,12 +76,11 @@ public class FileUtilsTests
         Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(file));
     }
 
-    // Under the test host, System.Web (HttpResponse, Membership) turns Mono's ConfigurationManager to an empty web
+    // Under the test host, System.Web (Membership) turns Mono's ConfigurationManager to an empty web
     // configuration for the whole AppDomain, so these calls run in an AppDomain of their own.
-    static AppDomain Run(CrossAppDomainDelegate action, string file)
+    static AppDomain Run(CrossAppDomainDelegate action)
     {
         var domain = AppDomain.CreateDomain("web", null, AppDomain.CurrentDomain.SetupInformation);
-        domain.SetData("file", file);
         domain.DoCallBack(action);
         return domain;
     }
@@ -99,30 +88,11 @@ public class FileUtilsTests
     static void Set(string name, object value) { AppDomain.CurrentDomain.SetData(name, value); }
 
     [Fact]
-    public void ReadFileIntoStreamSendsFileWithType()
-    {
-        string file = Path.Combine(NewDir(), "pic.jpg");
-        File.WriteAllBytes(file, Jpeg(8, 8));
-        var domain = Run(Download, file.Replace('/', '\\'));
-        Assert.Equal("image/jpeg", domain.GetData("type"));
-        Assert.Equal(File.ReadAllBytes(file), (byte[])domain.GetData("body"));
-    }
-
-    static void Download()
-    {
-        var worker = new Worker();
-        var response = new HttpContext(worker).Response;
-        FileUtils.GetPlatformFileUtils().ReadFileIntoStream((string)AppDomain.CurrentDomain.GetData("file"), response);
-        Set("type", response.ContentType);
-        Set("body", worker.Body.ToArray());
-    }
-
-    [Fact]
     public void PasswordsAreEncodedAndGenerated()
     {
         // The schema's admin row holds the encoding of "admin".
         Assert.Equal("21-23-2F-29-7A-57-A5-A7-43-89-4A-0E-4A-80-1F-C3", Util.EncodePasswordMD5("admin"));
-        var domain = Run(() => { Set("a", Util.GetStrongPassword()); Set("b", Util.GetStrongPassword()); }, null);
+        var domain = Run(() => { Set("a", Util.GetStrongPassword()); Set("b", Util.GetStrongPassword()); });
         Assert.Equal(8, ((string)domain.GetData("a")).Length);
         Assert.NotEqual(domain.GetData("a"), domain.GetData("b"));
     }

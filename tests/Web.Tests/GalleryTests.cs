@@ -127,6 +127,17 @@ namespace Web.Tests
         }
 
         [Fact]
+        public void AccessRules_AdminPagesNeedAnAdministrator_ATemporaryPasswordOnlyReachesNewPassword()
+        {
+            Assert.Contains("/Login.aspx?ReturnUrl=", SignedIn(g.Viewer).Get("/Users.aspx").RequestMessage.RequestUri.PathAndQuery);
+            string login = g.Tag + "p";
+            NewUser(login, 1, true);
+            var web = new WebSession();
+            web.SignIn(login, Pw);
+            Assert.EndsWith("/NewPassword.aspx", web.Get("/gallery").RequestMessage.RequestUri.AbsolutePath);
+        }
+
+        [Fact]
         public void SignIn_BySessionIdFromTheSessionsTable()
         {
             string sid = g.Tag + "session";
