@@ -342,18 +342,22 @@ namespace PhotoMidTier
 
         public void RemoveFolderFilter(string strFolder)
         {
+            // The clause is matched as AppendFolderFilter wrote it.
+            strFolder = " folder_fullpath = '" + PhotoHelpers.HelpersSql.FieldCheck(strFolder) + "'";
             int index = m_strFolderFilter.IndexOf(strFolder);
             if (index == -1)
                 return;
 
             if (index != 0)
             {
-                m_strFolderFilter.Remove(index - FDV_OR.Length, FDV_OR.Length + strFolder.Length);
+                m_strFolderFilter = m_strFolderFilter.Remove(index - FDV_OR.Length, FDV_OR.Length + strFolder.Length);
             }
             else
-            {//beginning of string.
-                m_strFolderFilter.Remove(index, strFolder.Length);
+            {//beginning of string, with the OR that joins the next folder.
+                m_strFolderFilter = m_strFolderFilter.Remove(index, Math.Min(strFolder.Length + FDV_OR.Length, m_strFolderFilter.Length));
             }
+
+            SetFilter();
         }
 
         /// <summary>
