@@ -557,9 +557,9 @@ namespace PhotoMidTier
                     // previous id is compared.
                     if (strImgDbId != strLastImgDbId)
                     {
-                        strRowFilter += strImgDbId;
-                        if (++iCountTest < iCount)
+                        if (iCountTest++ > 0)
                             strRowFilter += ",";
+                        strRowFilter += strImgDbId;
 
                         strLastImgDbId = strImgDbId;
                     }
