@@ -969,7 +969,8 @@ namespace PhotoMidTier
                 // 'png'". It relies on each extension having a leading dot and a following space.
                 strFileTypes = strFileTypes.Replace('.', '\'');
                 strFileTypes = strFileTypes.Replace(" ", "', ");
-                strFileTypes = strFileTypes.Remove(strFileTypes.Length - 2);
+                // With no type ticked the list is "''", which matches no file.
+                strFileTypes = strFileTypes.Length > 1 ? strFileTypes.Remove(strFileTypes.Length - 2) : "''";
 
                 strOperator += strFileTypes;
                 strOperator += "))";
