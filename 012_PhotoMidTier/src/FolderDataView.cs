@@ -1338,7 +1338,7 @@ namespace PhotoMidTier
                                 if (iNextOperand != 99999 && iNextOperand != 0)
                                 {
                                     strChunk = str.Substring(iAmpMatch, iNextOperand - iAmpMatch);
-                                    str = str.Remove(iAmpMatch, iNextOperand);
+                                    str = str.Remove(iAmpMatch, iNextOperand - iAmpMatch);
                                 }
                                 else
                                 {//no next amp, by virtue of being the 1st chunk, this one begins with 'and'
