@@ -1459,8 +1459,8 @@ namespace PhotoMidTier
                             {
                                 // Whole-word mode searches for a term that follows a semicolon,
                                 // for values stored as ';'-separated lists. It only applies to the
-                                // first entry.
-                                strReturn = strReturn + "(" + strFirstInstance + " like '%;" + HelpersSql.FieldCheck(strSearchTerm) + "%'";
+                                // first entry, and is ANDed onto the group opened below.
+                                strReturn = strReturn + strFirstInstance + " like '%;" + HelpersSql.FieldCheck(strSearchTerm) + "%' AND ";
                             }
                             else
                             { 
