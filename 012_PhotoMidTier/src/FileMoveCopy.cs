@@ -32,7 +32,9 @@ namespace PhotoMidTier
 			// Pass one handles the directly selected files with no source folder, so their
 			// structure is not recreated. Folder rows are skipped there and expanded in the second
 			// pass.
+			m_bCancelledByUser = false;
 			FileDiskOperations(dataRows, "", strDestFolder, bFlatten, enumFileDataOperation);
+			if (m_bCancelledByUser) return;
 
             // The folder pass changes the shared view's filter for each folder, so the user's
             // filter is saved first and put back afterwards.
@@ -67,6 +69,7 @@ namespace PhotoMidTier
 					// Resets the filter after each selected folder so the next
 					// SetFolderFilter_Like starts from the saved filter.
 					m_folderDataView.RestoreFilter();
+					if (m_bCancelledByUser) break;
 				}
 			}
 		}
@@ -183,9 +186,8 @@ namespace PhotoMidTier
 							{
 								// check for override upon copy of file these are the only applicable cmb_overrideOptions
 								if(overrideChoice == enumOverrideChoice.cancel_clicked) m_bCancelledByUser = true;
-								// Returning here also stops the caller's loop over folders only
-								// for this call; CopySelectedFiles still goes on to the folder
-								// pass, which checks nothing.
+								// Returning here ends this call; after a cancel the callers also
+								// skip the folder pass and the remaining folders.
 								return;
                             }
 						}
