@@ -262,11 +262,11 @@ namespace PhotoMidTier
                     }
                     // Subfolders are copied flat into one destination folder per first-level
                     // subfolder, whatever the operation; only the first level keeps its structure.
-                    RecursiveCopyToFlatFolder(infoSubDir.FullName, subDirPath);
+                    bool bAllCopied = RecursiveCopyToFlatFolder(infoSubDir.FullName, subDirPath);
 
-                    if (enumFileDataOperation == FileDataOperation.MOVE_FILES)
+                    if (enumFileDataOperation == FileDataOperation.MOVE_FILES && bAllCopied)
                     {
-                        // In move mode the source subfolder is deleted only after its contents
+                        // In move mode the source subfolder is deleted only after all its contents
                         // were copied.
                         FileUtilities.DeleteToRecycleBin(infoSubDir.FullName);
                     }
@@ -278,11 +278,14 @@ namespace PhotoMidTier
             }
 		}
 
-		public void RecursiveCopyToFlatFolder(string strSrcDirectory, string strDestDirectory)
+		// Returns false when a file was left behind: an unsupported type, a name already in the
+		// destination, or an unreadable folder.
+		public bool RecursiveCopyToFlatFolder(string strSrcDirectory, string strDestDirectory)
 		{
+            bool bAllCopied = true;
             try
             {
-                if(FileUtilities.FolderExists(strSrcDirectory) == false) return;
+                if(FileUtilities.FolderExists(strSrcDirectory) == false) return bAllCopied;
 
                 DirectoryInfo dirInfo = new DirectoryInfo(strSrcDirectory);
                 DirectoryInfo[] subDir = dirInfo.GetDirectories();
@@ -298,21 +301,24 @@ namespace PhotoMidTier
                         if (FileUtilities.FileExists(infoFile.FullName))
                         {
                             path = FileUtilities.StripPath(infoFile.FullName);
+                            if (FileUtilities.FileExists(FileUtilities.EnsureBackslash(strDestDirectory) + path)) bAllCopied = false;
                             File.Copy(infoFile.FullName, FileUtilities.EnsureBackslash(strDestDirectory) + path, true);
                         }
                     }
+                    else bAllCopied = false;
                 }
 
                 // now check any remaining sub dirs
                 foreach (DirectoryInfo infoSubDir in subDir)
                 {
-                    RecursiveCopyToFlatFolder(infoSubDir.FullName, strDestDirectory);
+                    bAllCopied &= RecursiveCopyToFlatFolder(infoSubDir.FullName, strDestDirectory);
                 }
             }
             catch (UnauthorizedAccessException)
             {
-
+                bAllCopied = false;
             }
+            return bAllCopied;
 		}
 	}
 }
