@@ -130,9 +130,9 @@ namespace PhotoMidTier
                                 bool bDuplicateDetected = false;
                                 photoInfoTmp.strFullPath = strDestFullPath;
                                 bImgRecordExists = m_dataAccess.ImgRecordExists(photoInfoTmp.strFullPath);
-                                // An answer of Yes To All stops further prompts for the rest of
-                                // this call.
-                                if (bImgRecordExists && enumOverrideAnswer != enumOverrideChoice.eYesToAll)
+                                // An answer of Yes To All or No To All stops further prompts for
+                                // the rest of this call.
+                                if (bImgRecordExists && enumOverrideAnswer != enumOverrideChoice.eYesToAll && enumOverrideAnswer != enumOverrideChoice.eNoToAll)
                                 {
                                     ObjectExists objectExists = new ObjectExists("Data Exists", "Data Record Exists for " + strDestFullPath);
                                     objectExists.ShowDialog();
@@ -192,9 +192,9 @@ namespace PhotoMidTier
                                 }
                                 else if (enumOverrideAnswer == enumOverrideChoice.eNo || enumOverrideAnswer == enumOverrideChoice.eNoToAll) 
                                 {
-                                    // Answering No or No To All ends the whole batch, not just
-                                    // this file.
-                                    return;
+                                    // Answering No or No To All skips this file's record; the
+                                    // batch goes on.
+                                    continue;
                                 }
                             }
                         }
