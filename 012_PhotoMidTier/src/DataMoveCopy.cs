@@ -198,7 +198,12 @@ namespace PhotoMidTier
                                 }
                             }
                         }
-                        catch {}
+                        catch (Exception ex)
+                        {
+                            // Reported as FileMoveCopy reports a failed file operation; the batch
+                            // goes on with the next row.
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
+                        }
                     }
                     else //it is a folder...
                     {
