@@ -37,9 +37,10 @@ namespace PhotoMidTier
                     {
                         dataRowView[iCnt++] = aSubFolderDataRow;
                     }
-                    // Disk removal comes first, but the data records are deleted for every folder,
-                    // including folders that were not empty on disk.
-                    this.DeleteFileFolders(dataRowView);
+                    // Disk removal comes first unless only data is cleaned up, but the data records
+                    // are deleted for every folder, including folders that were not empty on disk.
+                    if (!bDataOnly)
+                        this.DeleteFileFolders(dataRowView);
                     this.DeleteDataFolders(dataRowView);
                     
                     //Unshow folders...and sort it back by image ID
