@@ -91,7 +91,7 @@ namespace PhotoMidTier
 		{
 			int iInboundDataLen = 0;
 
-			if (geoSettings.m_bStreet || geoSettings.m_bStreetNameOnly)
+			if (geoSettings.m_bStreet)
 				iInboundDataLen += pi.strImgLocation.Length;
 
 			if (geoSettings.m_bCity)
