@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
+using System.Globalization;
 using PhotoGlobalsComplex;
 using PhotoGlobals;
 using PhotoHelpers;
@@ -224,15 +225,15 @@ namespace PhotoMidTier
 
             if (bSumNumRanges && bSumNumRanges2)
             {
-                strWhereLocationPhrase += " GROUP BY img_id HAVING (sum(ttl_amt) >= " + tmpAgencyImagesInfo.dTtlAmt + 
-                    " AND sum(ttl_amt) <= " + tmpAgencyImagesInfo.dTtlAmtHigh + ")" + 
+                strWhereLocationPhrase += " GROUP BY img_id HAVING (sum(ttl_amt) >= " + tmpAgencyImagesInfo.dTtlAmt.ToString(CultureInfo.InvariantCulture) + 
+                    " AND sum(ttl_amt) <= " + tmpAgencyImagesInfo.dTtlAmtHigh.ToString(CultureInfo.InvariantCulture) + ")" + 
                     " AND (sum(ttl_qty) >= " + tmpAgencyImagesInfo.iTtlQty + 
                     " AND sum(ttl_qty) <= " + tmpAgencyImagesInfo.iTtlQtyHigh + ")";
             }
             else if (bSumNumRanges)
             {
-                strWhereLocationPhrase += " GROUP BY img_id HAVING sum(ttl_amt) >= " + tmpAgencyImagesInfo.dTtlAmt +
-                    " AND sum(ttl_amt) <= " + tmpAgencyImagesInfo.dTtlAmtHigh;
+                strWhereLocationPhrase += " GROUP BY img_id HAVING sum(ttl_amt) >= " + tmpAgencyImagesInfo.dTtlAmt.ToString(CultureInfo.InvariantCulture) +
+                    " AND sum(ttl_amt) <= " + tmpAgencyImagesInfo.dTtlAmtHigh.ToString(CultureInfo.InvariantCulture);
             }
             else if (bSumNumRanges2)
             {
