@@ -290,21 +290,21 @@ namespace PhotoMidTier
                 //low+high value both provided
                 if (strFilter != "")
                     strFilter = strFilter + strAndOr;
-                strFilter = strFilter + strColName + " >= " + lowVal + " and " + strColName + " <= " + highVal;
+                strFilter = strFilter + strColName + " >= " + lowVal.ToString(CultureInfo.InvariantCulture) + " and " + strColName + " <= " + highVal.ToString(CultureInfo.InvariantCulture);
             }
             else if (lowVal > -1 && highVal == -1)
             {
                 //low value provided only.
                 if (strFilter != "")
                     strFilter = strFilter + strAndOr;
-                strFilter = strFilter + strColName + " = " + lowVal;
+                strFilter = strFilter + strColName + " = " + lowVal.ToString(CultureInfo.InvariantCulture);
             }
             else if (lowVal == -1 && highVal > -1)
             {
                 //high value provided only.
                 if (strFilter != "")
                     strFilter = strFilter + strAndOr;
-                strFilter = strFilter + strColName + " = " + highVal;
+                strFilter = strFilter + strColName + " = " + highVal.ToString(CultureInfo.InvariantCulture);
 
             }
         }
