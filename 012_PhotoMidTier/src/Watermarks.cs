@@ -43,9 +43,9 @@ namespace PhotoMidTier
                 string strExt = FileUtilities.GetExtension(file.FullName).ToLower();
                 if (strExt == ".jpg" || strExt == ".jpeg")
                 {
-                    Image imgPhoto = Image.FromFile(file.FullName);
                     // Each file is overwritten in place with its watermarked version.
-                    Watermarks.AddTxtAndImgWatermark(imgPhoto, file.FullName);
+                    using (Image imgPhoto = Image.FromFile(file.FullName))
+                        Watermarks.AddTxtAndImgWatermark(imgPhoto, file.FullName).Dispose();
                 }
             }
         }
@@ -61,8 +61,8 @@ namespace PhotoMidTier
                     string strExt = FileUtilities.GetExtension(dataRow["img_loc"].ToString()).ToLower();
                     if (strExt == ".jpg" || strExt == ".jpeg")
                     {
-                        Image imgPhoto = Image.FromFile(dataRow["img_loc"].ToString());
-                        Watermarks.AddTxtAndImgWatermark(imgPhoto, dataRow["img_loc"].ToString());
+                        using (Image imgPhoto = Image.FromFile(dataRow["img_loc"].ToString()))
+                            Watermarks.AddTxtAndImgWatermark(imgPhoto, dataRow["img_loc"].ToString()).Dispose();
                     }
                 }
             }
@@ -70,8 +70,8 @@ namespace PhotoMidTier
 
         public static void AddTxtAndImgWatermark(string strOutputFilename)
         {
-            Image imgPhoto = Image.FromFile(strOutputFilename);
-            Watermarks.AddTxtAndImgWatermark(imgPhoto, strOutputFilename);
+            using (Image imgPhoto = Image.FromFile(strOutputFilename))
+                Watermarks.AddTxtAndImgWatermark(imgPhoto, strOutputFilename).Dispose();
         }
 
         /// <summary>
