@@ -166,7 +166,7 @@ namespace PhotoMidTier
                 imgWm = Image.FromFile(strFilenameImgWm);
             }
 
-            imgWm = Image.FromFile(strFilenameImgWm);
+            if (imgWm == null) imgWm = Image.FromFile(strFilenameImgWm);
             int intWmWidth = imgWm.Width;
             int intWmHeight = imgWm.Height;
 
@@ -269,7 +269,7 @@ namespace PhotoMidTier
                 strWatermarkFilename = IniSettings.InstallFolder + @"\Misc Imgs\WatermarkFileNotFound.jpg";
             else
                 imgWm = Image.FromFile(strWatermarkFilename);
-            imgWm = Image.FromFile(strWatermarkFilename);
+            if (imgWm == null) imgWm = Image.FromFile(strWatermarkFilename);
             int intWmWidth = imgWm.Width;
             int intWmHeight = imgWm.Height;
             // The logo is used only if it is no more than 40% of the thumbnail's height and width.
