@@ -123,6 +123,7 @@ namespace PhotoMidTier
             // width is narrower than the photo.
             for (int i = 0; i < 7; i++)
             {
+                if (font != null) font.Dispose();
                 font = new Font("arial", intSizes[i], FontStyle.Bold);
                 sizef = grphGraphicsFromImage.MeasureString(strTextWm, font);
                 // Width should ALWAYS fit.  Height could be huge, but don't worry about it.
@@ -226,6 +227,7 @@ namespace PhotoMidTier
             grphGraphicsFromImage.Dispose();
             grphTemp.Dispose();
             if (imgWm != null) imgWm.Dispose();
+            font.Dispose(); format.Dispose(); blackBrush.Dispose(); whiteBrush.Dispose(); ia.Dispose(); phWm.Dispose();
 
             return phOriginal;
         }
@@ -278,6 +280,7 @@ namespace PhotoMidTier
             if (intWmHeight*2.5 > intPhHeight || intWmWidth*2.5 > intPhWidth)
             {
                 // Watermark is too big for this thumbnail.
+                grphGraphicsFromImage.Dispose(); phWm.Dispose(); imgWm.Dispose();
                 return image;    // keep the one without the watermark.
             }
             Bitmap phFinal = new Bitmap(phWm);
@@ -323,6 +326,7 @@ namespace PhotoMidTier
             grphGraphicsFromImage.Dispose();
             grphTemp.Dispose();
             if (imgWm != null) imgWm.Dispose();
+            ia.Dispose(); phWm.Dispose();
 
             return phOriginal;
         }
