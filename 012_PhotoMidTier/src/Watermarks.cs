@@ -197,14 +197,12 @@ namespace PhotoMidTier
 
             int intImgWmYPos = CalcYPos(enumImgWmPos, intPhHeight, intWmHeight);
             int intImgWmXPos = CalcXPos(enumImgWmPos, intPhWidth, intWmWidth);
-            // When the image watermark is off, the logo is still drawn, but at -1000,-1000. It
-            // lands fully off the photo only while the logo is under 1000px in each dimension.
-            if (boolIncludeImgWm == false) { intImgWmXPos = (int)-1000; intImgWmYPos = (int)-1000; }
-
-            grphTemp.DrawImage(imgWm,
-                               new Rectangle(intImgWmXPos, intImgWmYPos, intWmWidth, intWmHeight),
-                               0, 0, intWmWidth, intWmHeight,
-                               GraphicsUnit.Pixel, ia);
+            // When the image watermark is off, the logo is not drawn.
+            if (boolIncludeImgWm)
+                grphTemp.DrawImage(imgWm,
+                                   new Rectangle(intImgWmXPos, intImgWmYPos, intWmWidth, intWmHeight),
+                                   0, 0, intWmWidth, intWmHeight,
+                                   GraphicsUnit.Pixel, ia);
             
             phOriginal = phFinal;
 
