@@ -96,6 +96,7 @@ namespace PhotoMidTier
 						try{
 							thumb = thumbnail.GetThumbnail(strImgLoc);							
 							String strTempPdfPath = FileUtilities.EnsureBackslash(FileUtilities.GetTempPath("PDFThumbs" + "\\")); ;
+							if(false == FileUtilities.FolderExists(strTempPdfPath)){ FileUtilities.CreateFolder(strTempPdfPath, false);	}
 							strTempFilePath = strTempPdfPath
 													+ FileUtilities.ReplaceExtension(FileUtilities.StripPath(strImgLoc), ".jpg");
 							thumb.Save(strTempFilePath);
