@@ -106,6 +106,7 @@ namespace PhotoMidTier
 							// thumb for this file yet.
 							if(false == m_dataAccess.ThumbExistsInDB(strImgLoc))
 								strTempFilePath = IniSettings.InstallFolder + "\\Misc Imgs\\VideoReel_256x256.png";
+							else throw;	// keep the thumb the database holds
 						}
 					}
 					else if (FileUtilities.IsAudioFile(strImgLoc)){
