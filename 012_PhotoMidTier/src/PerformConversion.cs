@@ -296,12 +296,13 @@ namespace PhotoMidTier
                         FileUtilities.CreateFolder(strDestFolder, false);
                     }
                 }
+                string strSrcFN = strFN;
                 // strip off folder and put it back on...
                 strFN = strFN.Substring(strFN.LastIndexOf('\\') + 1);
                 strFN = Path.Combine(strDestFolder, strFN);
                 if (m_convConfig.m_bUniqueFilenamesBasedOnPath)
                 {
-                    strFN = Path.Combine(strDestFolder, FileUtilities.ConvertPathToUniqueFilename(strFN, strImgId));
+                    strFN = Path.Combine(strDestFolder, FileUtilities.ConvertPathToUniqueFilename(strSrcFN, strImgId));
                 }
             }
             else if (m_convConfig.m_iLocType == 2) // dest subfolder
