@@ -42,6 +42,7 @@ namespace PhotoMidTier
         {
             for ( ; ; )
             {
+                return;
             }
         }
         /// <summary>
