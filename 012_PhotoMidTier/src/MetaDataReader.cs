@@ -345,7 +345,7 @@ namespace PhotoMidTier
                     else//...its a number
                     {
                         if (photoInfo.strExposureTime != "")
-                            photoInfo.dExposureTime = Convert.ToDouble(GetExifDataValue(ref strInfo, photoInfo.strExposureTime), System.Globalization.CultureInfo.InvariantCulture);
+                            photoInfo.dExposureTime = Convert.ToDouble(photoInfo.strExposureTime, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 catch
