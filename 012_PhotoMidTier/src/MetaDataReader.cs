@@ -300,9 +300,9 @@ namespace PhotoMidTier
                 photoInfo.strDateTaken = GetExifDataValue(ref strInfo, Exif.date_taken_Tag);
                 //sometimes date_taken_original is the more valid date
                 string strTemp = GetExifDataValue(ref strInfo, Exif.date_taken_original_Tag);
-                // A date of all zeroes starts with "00" and is ignored, so the plain date-taken
-                // value is kept.
-                if (!strTemp.StartsWith("00"))
+                // A missing date, or one of all zeroes (starting with "00"), is ignored, so the
+                // plain date-taken value is kept.
+                if (strTemp != "" && !strTemp.StartsWith("00"))
                     photoInfo.strDateTaken = strTemp;
 
                 //...image info
