@@ -267,17 +267,18 @@ namespace PhotoMidTier
         public string MicrosoftExifData(string strFullPath)
         {
             string strData = string.Empty;
-            // The bitmap is never disposed, so the file stays open until the GC finalizes it.
-            // Item.Value is a byte array, so what gets appended is its type name, not the data.
+            // The bitmap is disposed at the end, which releases the file. Item.Value is a byte
+            // array, so each item's data is appended as hex bytes.
             Image image = new Bitmap(strFullPath);
             System.Drawing.Imaging.PropertyItem[] propItems = image.PropertyItems;
 
             foreach (System.Drawing.Imaging.PropertyItem item in propItems)
             {
                 strData += item.Id.ToString("x");
-                strData += item.Value.ToString();
+                strData += BitConverter.ToString(item.Value);
                 strData += "\r\n";
             }
+            image.Dispose();
 
             return strData;
         }
