@@ -77,7 +77,7 @@ namespace PhotoMidTier
                     photoInfoTmp = metaDataReader.LoadExistingMetadata(photoInfoTmp, iClientServerState, true);
                 
                 //Do the Reverse GeoCoding call NOW so the RGC data is included in the DB update that follows...
-                if (m_bReverseGeoCodingOn)
+                if (m_bReverseGeoCodingOn && !bIsAFolder)
                 {
                     m_rgcUtils = new GeocodingReverseUtils();
                     m_rgcUtils.GetReverseGeoCodeAddress(photoInfoTmp, advSettingsRGC);
