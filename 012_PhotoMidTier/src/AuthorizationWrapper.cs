@@ -145,6 +145,9 @@ namespace PhotoMidTier
                         bForceFalse = bIsRegReadOnly;
                         strEnumValue = "sets.add";
                         break;
+                    case AuthorizationWrapper.enumAuthAction.SetsView:
+                        strEnumValue = "set.view";
+                        break;
                     case AuthorizationWrapper.enumAuthAction.SetsRemove:
                         bForceFalse = bIsRegReadOnly;
                         strEnumValue = "set.delete";
