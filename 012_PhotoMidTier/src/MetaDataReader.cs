@@ -267,17 +267,18 @@ namespace PhotoMidTier
         public string MicrosoftExifData(string strFullPath)
         {
             string strData = string.Empty;
-            // The bitmap is never disposed, so the file stays open until the GC finalizes it.
-            // Item.Value is a byte array, so what gets appended is its type name, not the data.
+            // The bitmap is disposed at the end, which releases the file. Item.Value is a byte
+            // array, so each item's data is appended as hex bytes.
             Image image = new Bitmap(strFullPath);
             System.Drawing.Imaging.PropertyItem[] propItems = image.PropertyItems;
 
             foreach (System.Drawing.Imaging.PropertyItem item in propItems)
             {
                 strData += item.Id.ToString("x");
-                strData += item.Value.ToString();
+                strData += BitConverter.ToString(item.Value);
                 strData += "\r\n";
             }
+            image.Dispose();
 
             return strData;
         }
@@ -300,9 +301,9 @@ namespace PhotoMidTier
                 photoInfo.strDateTaken = GetExifDataValue(ref strInfo, Exif.date_taken_Tag);
                 //sometimes date_taken_original is the more valid date
                 string strTemp = GetExifDataValue(ref strInfo, Exif.date_taken_original_Tag);
-                // A date of all zeroes starts with "00" and is ignored, so the plain date-taken
-                // value is kept.
-                if (!strTemp.StartsWith("00"))
+                // A missing date, or one of all zeroes (starting with "00"), is ignored, so the
+                // plain date-taken value is kept.
+                if (strTemp != "" && !strTemp.StartsWith("00"))
                     photoInfo.strDateTaken = strTemp;
 
                 //...image info
@@ -345,7 +346,7 @@ namespace PhotoMidTier
                     else//...its a number
                     {
                         if (photoInfo.strExposureTime != "")
-                            photoInfo.dExposureTime = Convert.ToDouble(GetExifDataValue(ref strInfo, photoInfo.strExposureTime), System.Globalization.CultureInfo.InvariantCulture);
+                            photoInfo.dExposureTime = Convert.ToDouble(photoInfo.strExposureTime, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 catch

@@ -96,6 +96,7 @@ namespace PhotoMidTier
 						try{
 							thumb = thumbnail.GetThumbnail(strImgLoc);							
 							String strTempPdfPath = FileUtilities.EnsureBackslash(FileUtilities.GetTempPath("PDFThumbs" + "\\")); ;
+							if(false == FileUtilities.FolderExists(strTempPdfPath)){ FileUtilities.CreateFolder(strTempPdfPath, false);	}
 							strTempFilePath = strTempPdfPath
 													+ FileUtilities.ReplaceExtension(FileUtilities.StripPath(strImgLoc), ".jpg");
 							thumb.Save(strTempFilePath);
@@ -105,6 +106,7 @@ namespace PhotoMidTier
 							// thumb for this file yet.
 							if(false == m_dataAccess.ThumbExistsInDB(strImgLoc))
 								strTempFilePath = IniSettings.InstallFolder + "\\Misc Imgs\\VideoReel_256x256.png";
+							else throw;	// keep the thumb the database holds
 						}
 					}
 					else if (FileUtilities.IsAudioFile(strImgLoc)){

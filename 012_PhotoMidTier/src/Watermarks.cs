@@ -43,9 +43,9 @@ namespace PhotoMidTier
                 string strExt = FileUtilities.GetExtension(file.FullName).ToLower();
                 if (strExt == ".jpg" || strExt == ".jpeg")
                 {
-                    Image imgPhoto = Image.FromFile(file.FullName);
                     // Each file is overwritten in place with its watermarked version.
-                    Watermarks.AddTxtAndImgWatermark(imgPhoto, file.FullName);
+                    using (Image imgPhoto = Image.FromFile(file.FullName))
+                        Watermarks.AddTxtAndImgWatermark(imgPhoto, file.FullName).Dispose();
                 }
             }
         }
@@ -61,8 +61,8 @@ namespace PhotoMidTier
                     string strExt = FileUtilities.GetExtension(dataRow["img_loc"].ToString()).ToLower();
                     if (strExt == ".jpg" || strExt == ".jpeg")
                     {
-                        Image imgPhoto = Image.FromFile(dataRow["img_loc"].ToString());
-                        Watermarks.AddTxtAndImgWatermark(imgPhoto, dataRow["img_loc"].ToString());
+                        using (Image imgPhoto = Image.FromFile(dataRow["img_loc"].ToString()))
+                            Watermarks.AddTxtAndImgWatermark(imgPhoto, dataRow["img_loc"].ToString()).Dispose();
                     }
                 }
             }
@@ -70,8 +70,8 @@ namespace PhotoMidTier
 
         public static void AddTxtAndImgWatermark(string strOutputFilename)
         {
-            Image imgPhoto = Image.FromFile(strOutputFilename);
-            Watermarks.AddTxtAndImgWatermark(imgPhoto, strOutputFilename);
+            using (Image imgPhoto = Image.FromFile(strOutputFilename))
+                Watermarks.AddTxtAndImgWatermark(imgPhoto, strOutputFilename).Dispose();
         }
 
         /// <summary>
@@ -123,6 +123,7 @@ namespace PhotoMidTier
             // width is narrower than the photo.
             for (int i = 0; i < 7; i++)
             {
+                if (font != null) font.Dispose();
                 font = new Font("arial", intSizes[i], FontStyle.Bold);
                 sizef = grphGraphicsFromImage.MeasureString(strTextWm, font);
                 // Width should ALWAYS fit.  Height could be huge, but don't worry about it.
@@ -166,7 +167,7 @@ namespace PhotoMidTier
                 imgWm = Image.FromFile(strFilenameImgWm);
             }
 
-            imgWm = Image.FromFile(strFilenameImgWm);
+            if (imgWm == null) imgWm = Image.FromFile(strFilenameImgWm);
             int intWmWidth = imgWm.Width;
             int intWmHeight = imgWm.Height;
 
@@ -196,14 +197,12 @@ namespace PhotoMidTier
 
             int intImgWmYPos = CalcYPos(enumImgWmPos, intPhHeight, intWmHeight);
             int intImgWmXPos = CalcXPos(enumImgWmPos, intPhWidth, intWmWidth);
-            // When the image watermark is off, the logo is still drawn, but at -1000,-1000. It
-            // lands fully off the photo only while the logo is under 1000px in each dimension.
-            if (boolIncludeImgWm == false) { intImgWmXPos = (int)-1000; intImgWmYPos = (int)-1000; }
-
-            grphTemp.DrawImage(imgWm,
-                               new Rectangle(intImgWmXPos, intImgWmYPos, intWmWidth, intWmHeight),
-                               0, 0, intWmWidth, intWmHeight,
-                               GraphicsUnit.Pixel, ia);
+            // When the image watermark is off, the logo is not drawn.
+            if (boolIncludeImgWm)
+                grphTemp.DrawImage(imgWm,
+                                   new Rectangle(intImgWmXPos, intImgWmYPos, intWmWidth, intWmHeight),
+                                   0, 0, intWmWidth, intWmHeight,
+                                   GraphicsUnit.Pixel, ia);
             
             phOriginal = phFinal;
 
@@ -226,6 +225,7 @@ namespace PhotoMidTier
             grphGraphicsFromImage.Dispose();
             grphTemp.Dispose();
             if (imgWm != null) imgWm.Dispose();
+            font.Dispose(); format.Dispose(); blackBrush.Dispose(); whiteBrush.Dispose(); ia.Dispose(); phWm.Dispose();
 
             return phOriginal;
         }
@@ -269,7 +269,7 @@ namespace PhotoMidTier
                 strWatermarkFilename = IniSettings.InstallFolder + @"\Misc Imgs\WatermarkFileNotFound.jpg";
             else
                 imgWm = Image.FromFile(strWatermarkFilename);
-            imgWm = Image.FromFile(strWatermarkFilename);
+            if (imgWm == null) imgWm = Image.FromFile(strWatermarkFilename);
             int intWmWidth = imgWm.Width;
             int intWmHeight = imgWm.Height;
             // The logo is used only if it is no more than 40% of the thumbnail's height and width.
@@ -278,6 +278,7 @@ namespace PhotoMidTier
             if (intWmHeight*2.5 > intPhHeight || intWmWidth*2.5 > intPhWidth)
             {
                 // Watermark is too big for this thumbnail.
+                grphGraphicsFromImage.Dispose(); phWm.Dispose(); imgWm.Dispose();
                 return image;    // keep the one without the watermark.
             }
             Bitmap phFinal = new Bitmap(phWm);
@@ -323,6 +324,7 @@ namespace PhotoMidTier
             grphGraphicsFromImage.Dispose();
             grphTemp.Dispose();
             if (imgWm != null) imgWm.Dispose();
+            ia.Dispose(); phWm.Dispose();
 
             return phOriginal;
         }
