@@ -175,7 +175,7 @@ namespace ToolCsvToMySQL_Extra {
                     while (r.ReadLine() != null) lineCount++;
                 }
             } catch (Exception x) {
-                if (radioYes.Checked)
+                if (radioYes.Checked && myLogger != null)
                     myLogger.Write(x.Message);
             }
             // The header line is excluded, so a header plus 3 records gives 3. A file that cannot

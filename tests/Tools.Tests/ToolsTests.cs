@@ -80,6 +80,18 @@ public class ToolsTests
     }
 
     [Fact]
+    public void BrowseWithLoggingOnCountsUnreadableFile()
+    {
+        using (var form = new ToolCsvToMySQL_Extra.Form1())
+        {
+            Field<RadioButton>(form, "radioYes").Checked = true;
+            Field<TextBox>(form, "textFileName").Text = @"\nowhere\list.csv";
+            form.GetType().GetMethod("Reset2", Any).Invoke(form, null);
+            Assert.Equal(0, Field<ProgressBar>(form, "progressBar2").Maximum);
+        }
+    }
+
+    [Fact]
     public void UninstallerReportsMissingService()
     {
         using (var form = new MySqlInstaller.frmMain())
