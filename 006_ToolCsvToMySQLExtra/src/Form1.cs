@@ -589,6 +589,7 @@ namespace ToolCsvToMySQL_Extra {
                 SaveSettings();
 
                 progressBar2.Value = 0;
+                progressBar2.Maximum = CsvLineCount2(textFileName.Text) + 1;
                 RecordSeq = 0;
 
                 // Tables are rebuilt for each import, so every run starts with new MyTable

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
@@ -77,6 +78,14 @@ public class ToolsTests
         Assert.Equal(new[] { win + @"\C3.jpg" }, File.ReadAllLines(Path.Combine(hot, "Images with missing data.txt")));
         Assert.Equal("1", Query("SELECT COUNT(*) FROM images WHERE img_loc LIKE '%A1.jpg'"));
         Assert.Equal(FolderId(win), FolderOf(win + @"\A1.jpg"));
+    }
+
+    [Fact]
+    public void CsvImportTakesTypedNameOfLongFile()
+    {
+        string csv = Path.Combine(Path.GetTempPath(), "csvlong" + Guid.NewGuid().ToString("N") + ".csv");
+        File.WriteAllLines(csv, new[] { "img_loc" }.Concat(Enumerable.Repeat(@"C:\none\n.jpg", 120)));
+        Assert.Equal("Inserted Images count: 0  rows", Import(csv.Replace('/', '\\')));
     }
 
     [Fact]
