@@ -512,7 +512,8 @@ namespace ToolCsvToMySQL_Extra {
                         return;
                     }
                 }
-                missingData(list_missingData);
+                if (list_missingData.Count > 0)
+                    missingData(list_missingData);
             }
         }
 

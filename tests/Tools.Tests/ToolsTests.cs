@@ -51,6 +51,7 @@ public class ToolsTests
         Query("DELETE FROM custom_metadata_definition; INSERT INTO custom_metadata_definition (id, label) VALUES (7, 'Photographer')");
         string dir = Path.Combine(Path.GetTempPath(), "csvimport" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "x.jpg"), "x"); // not an ItemID list: images beside it are left alone
         string csv = Path.Combine(dir, "import.csv");
         File.WriteAllText(csv, "img_loc,title,keywords,Photographer\n"
             + @"C:\pics\trip\,,," + "\n"
