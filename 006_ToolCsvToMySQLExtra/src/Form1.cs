@@ -750,7 +750,7 @@ namespace ToolCsvToMySQL_Extra {
             string result;
             string[] header, rows;
             int img_id = lorroRia.MaxID(myTables[1]);
-            int folder_id = lorroRia.MaxID(myTables[0]);
+            int folder_id = lorroRia.GetFolderId(myTables[0], textFileName.Text.Substring(0, textFileName.Text.LastIndexOf(@"\")));
 
             // GetFiles takes one pattern per call, so each extension is queried separately. Only
             // the CSV's own folder is searched.
@@ -800,8 +800,7 @@ namespace ToolCsvToMySQL_Extra {
                                 {
                                     img_id++;
                                     myTables[i].SetPrmKey(img_id);
-                                    // New images attach to the highest folder id present when this
-                                    // step began.
+                                    // New images attach to the CSV's folder, where they lie.
                                     myTables[i].SetFrnKey(folder_id);
                                     lorroRia.CRUD(myTables[i], 0, myLogger);
                                     ImagesCount++;

@@ -79,6 +79,12 @@ public class ToolsTests
         Assert.Equal(new[] { win + @"\C3.jpg" }, File.ReadAllLines(Path.Combine(hot, "Images with missing data.txt")));
         Assert.Equal("1", Query("SELECT COUNT(*) FROM images WHERE img_loc LIKE '%A1.jpg'"));
         Assert.Equal(FolderId(win), FolderOf(win + @"\A1.jpg"));
+
+        // Imported again after a newer folder came in, an unlisted image still gets the hot folder's id.
+        Query("INSERT INTO folders (folder_fullpath) VALUES (@p0)", @"C:\pics\zoo");
+        File.WriteAllText(Path.Combine(hot, "D4.jpg"), "D4");
+        Import(win + @"\list.csv");
+        Assert.Equal(FolderId(win), FolderOf(win + @"\D4.jpg"));
     }
 
     [Fact]
