@@ -264,7 +264,7 @@ namespace ToolCsvToMySQL_Extra
         {
             get
             {
-                return "DELETE FROM " + TableName + " WHERE img_id = '" + EscapeLiteral(valueList[0]) + "'";
+                return "DELETE FROM " + TableName + " WHERE img_id = '" + EscapeLiteral(valueList[Array.IndexOf(attrList, "img_id")]) + "'";
             }
         }
     }
