@@ -374,6 +374,9 @@ namespace PolyImageProNet
 			// The image processor is replaced with a copy of the other box's processor; no display
 			// settings of this box are changed, and the selection is cleared.
 			m_P=new PolyImagePro(box.m_P);
+			m_P.LoadComplete+=new PolyImagePro.LoadCompleteEvent(loadComplete);
+			m_P.ImageChanged+=new PolyImagePro.ImageChangedEvent(imageChanged);
+			m_P.OpRectangleChanged+=new PolyImagePro.OpRectangleEvent(opRectChanged);
 			m_P.setOpRectangle(new Rectangle(-1,-1,0,0));
 			Invalidate();
 		}
