@@ -553,6 +553,7 @@ namespace PolyImageProNet
 		}
 		protected override void OnSizeChanged(EventArgs e)
 		{
+			base.OnSizeChanged(e);
 			resetDisplayInfo();
 		}
 		//If we do not do this, the control is filled with the background
