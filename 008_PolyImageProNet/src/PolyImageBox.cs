@@ -972,8 +972,9 @@ namespace PolyImageProNet
 			{
 				if (disposing)
 				{
-					// The processor is only disposed on an explicit Dispose; from the finalizer it
-					// is left for its own finalization.
+					// The processor and the area timer are only disposed on an explicit Dispose; from
+					// the finalizer they are left for their own finalization.
+					m_AreaTimer.Dispose();
 					if (m_P!=null)	{m_P.Dispose();m_P=null;}
 				}
 			}
