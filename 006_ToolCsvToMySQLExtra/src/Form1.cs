@@ -175,7 +175,7 @@ namespace ToolCsvToMySQL_Extra {
                     while (r.ReadLine() != null) lineCount++;
                 }
             } catch (Exception x) {
-                if (radioYes.Checked)
+                if (radioYes.Checked && myLogger != null)
                     myLogger.Write(x.Message);
             }
             // The header line is excluded, so a header plus 3 records gives 3. A file that cannot
@@ -512,7 +512,8 @@ namespace ToolCsvToMySQL_Extra {
                         return;
                     }
                 }
-                missingData(list_missingData);
+                if (list_missingData.Count > 0)
+                    missingData(list_missingData);
             }
         }
 
@@ -589,6 +590,7 @@ namespace ToolCsvToMySQL_Extra {
                 SaveSettings();
 
                 progressBar2.Value = 0;
+                progressBar2.Maximum = CsvLineCount2(textFileName.Text) + 1;
                 RecordSeq = 0;
 
                 // Tables are rebuilt for each import, so every run starts with new MyTable
@@ -748,7 +750,7 @@ namespace ToolCsvToMySQL_Extra {
             string result;
             string[] header, rows;
             int img_id = lorroRia.MaxID(myTables[1]);
-            int folder_id = lorroRia.MaxID(myTables[0]);
+            int folder_id = lorroRia.GetFolderId(myTables[0], textFileName.Text.Substring(0, textFileName.Text.LastIndexOf(@"\")));
 
             // GetFiles takes one pattern per call, so each extension is queried separately. Only
             // the CSV's own folder is searched.
@@ -798,8 +800,7 @@ namespace ToolCsvToMySQL_Extra {
                                 {
                                     img_id++;
                                     myTables[i].SetPrmKey(img_id);
-                                    // New images attach to the highest folder id present when this
-                                    // step began.
+                                    // New images attach to the CSV's folder, where they lie.
                                     myTables[i].SetFrnKey(folder_id);
                                     lorroRia.CRUD(myTables[i], 0, myLogger);
                                     ImagesCount++;

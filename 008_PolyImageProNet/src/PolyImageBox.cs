@@ -374,6 +374,9 @@ namespace PolyImageProNet
 			// The image processor is replaced with a copy of the other box's processor; no display
 			// settings of this box are changed, and the selection is cleared.
 			m_P=new PolyImagePro(box.m_P);
+			m_P.LoadComplete+=new PolyImagePro.LoadCompleteEvent(loadComplete);
+			m_P.ImageChanged+=new PolyImagePro.ImageChangedEvent(imageChanged);
+			m_P.OpRectangleChanged+=new PolyImagePro.OpRectangleEvent(opRectChanged);
 			m_P.setOpRectangle(new Rectangle(-1,-1,0,0));
 			Invalidate();
 		}
@@ -550,6 +553,7 @@ namespace PolyImageProNet
 		}
 		protected override void OnSizeChanged(EventArgs e)
 		{
+			base.OnSizeChanged(e);
 			resetDisplayInfo();
 		}
 		//If we do not do this, the control is filled with the background
@@ -968,8 +972,9 @@ namespace PolyImageProNet
 			{
 				if (disposing)
 				{
-					// The processor is only disposed on an explicit Dispose; from the finalizer it
-					// is left for its own finalization.
+					// The processor and the area timer are only disposed on an explicit Dispose; from
+					// the finalizer they are left for their own finalization.
+					m_AreaTimer.Dispose();
 					if (m_P!=null)	{m_P.Dispose();m_P=null;}
 				}
 			}

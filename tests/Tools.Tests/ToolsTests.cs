@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
@@ -50,6 +51,7 @@ public class ToolsTests
         Query("DELETE FROM custom_metadata_definition; INSERT INTO custom_metadata_definition (id, label) VALUES (7, 'Photographer')");
         string dir = Path.Combine(Path.GetTempPath(), "csvimport" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "x.jpg"), "x"); // not an ItemID list: images beside it are left alone
         string csv = Path.Combine(dir, "import.csv");
         File.WriteAllText(csv, "img_loc,title,keywords,Photographer\n"
             + @"C:\pics\trip\,,," + "\n"
@@ -77,6 +79,32 @@ public class ToolsTests
         Assert.Equal(new[] { win + @"\C3.jpg" }, File.ReadAllLines(Path.Combine(hot, "Images with missing data.txt")));
         Assert.Equal("1", Query("SELECT COUNT(*) FROM images WHERE img_loc LIKE '%A1.jpg'"));
         Assert.Equal(FolderId(win), FolderOf(win + @"\A1.jpg"));
+
+        // Imported again after a newer folder came in, an unlisted image still gets the hot folder's id.
+        Query("INSERT INTO folders (folder_fullpath) VALUES (@p0)", @"C:\pics\zoo");
+        File.WriteAllText(Path.Combine(hot, "D4.jpg"), "D4");
+        Import(win + @"\list.csv");
+        Assert.Equal(FolderId(win), FolderOf(win + @"\D4.jpg"));
+    }
+
+    [Fact]
+    public void CsvImportTakesTypedNameOfLongFile()
+    {
+        string csv = Path.Combine(Path.GetTempPath(), "csvlong" + Guid.NewGuid().ToString("N") + ".csv");
+        File.WriteAllLines(csv, new[] { "img_loc" }.Concat(Enumerable.Repeat(@"C:\none\n.jpg", 120)));
+        Assert.Equal("Inserted Images count: 0  rows", Import(csv.Replace('/', '\\')));
+    }
+
+    [Fact]
+    public void BrowseWithLoggingOnCountsUnreadableFile()
+    {
+        using (var form = new ToolCsvToMySQL_Extra.Form1())
+        {
+            Field<RadioButton>(form, "radioYes").Checked = true;
+            Field<TextBox>(form, "textFileName").Text = @"\nowhere\list.csv";
+            form.GetType().GetMethod("Reset2", Any).Invoke(form, null);
+            Assert.Equal(0, Field<ProgressBar>(form, "progressBar2").Maximum);
+        }
     }
 
     [Fact]
