@@ -179,7 +179,7 @@ namespace LorroRiaPermissions {
             }
 
             if (user != null) {
-                SignIn(user, createPrincipal, true, false);
+                SignIn(user, createPrincipal, user.UserRoles.Any(x => x.Role.Id == 1), false);
             }
         }
 

@@ -146,6 +146,12 @@ namespace Web.Tests
             Assert.Equal(HttpStatusCode.OK, web.Get("/?sessionid=" + sid).StatusCode);
             Assert.Contains("ctl00_lbLogout", web.Html);
             Assert.EndsWith("/Login.aspx", new WebSession().Get("/?sessionid=" + sid + "x").RequestMessage.RequestUri.AbsolutePath);
+
+            // A viewer's session signs in without the administration pages.
+            WebSession.Scalar("insert into sessions (sessionId, start_time, user_key) select @p0, now(), users_key from users where users_id = @p1", sid + "v", g.Viewer);
+            var viewer = new WebSession();
+            viewer.Get("/?sessionid=" + sid + "v");
+            Assert.Contains("/Login.aspx?ReturnUrl=", viewer.Get("/Users.aspx").RequestMessage.RequestUri.PathAndQuery);
         }
 
         [Fact]
