@@ -110,6 +110,7 @@ public class WebUserContext
           if ( parentFolder == null ) sql += " AND folder.parent_folder_id is null ";
           else sql += " AND folder.parent_folder_id = " + parentFolder.Id;
         }
+        else sql += " where 1 = 1 ";
 
         if ( !string.IsNullOrEmpty( state ) )
           sql += " AND folder.folder_state = :state ";
