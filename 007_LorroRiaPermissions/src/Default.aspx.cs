@@ -628,6 +628,13 @@ namespace LorroRiaPermissions
             // actual downloading part of the service            
             int fileID = int.Parse(this.dwnldButtonId.Value);            
             ImageDBG fileSelected = NHibernateManager.FluentSession.Get<ImageDBG>(fileID);
+            if (!"true".Equals(System.Configuration.ConfigurationManager.AppSettings["AllowUnauthorizedDownloads"], StringComparison.OrdinalIgnoreCase)
+                && !WebUserContext.IsAllowedTo(fileSelected.Folder.Id, "folder.download") && !WebUserContext.IsAllowedViaSets(fileSelected, "set.images.download"))
+            {
+                Response.StatusCode = 403;
+                Server.Transfer("~/Unauthorized.aspx");
+                return;
+            }
 
             string tempPath = HttpContext.Current.Server.MapPath("/files/tempDownload");
 
