@@ -44,6 +44,8 @@ public class Thumbnails : WebService
 			var imgThub = NHibernateManager.FluentSession.Get<ImageThumb>(int.Parse(id));
 			if (imgThub != null)
 			{
+				if (!WebUserContext.IsAllowedTo(imgThub.ImageDBG.Folder.Id, "folder.preview") && !WebUserContext.IsAllowedViaSets(imgThub.ImageDBG, "set.images.preview"))
+					return "";
 				FileUtils.ByteArrayToFile(Server.MapPath("/files/") + imgThub.ImageDBG.Id + ".jpg", imgThub.SmallThumb);
 				return HttpContext.Current.Request.ApplicationPath + "files/" + imgThub.ImageDBG.Id + ".jpg";
 			}
@@ -95,6 +97,8 @@ public class Thumbnails : WebService
 			var imgThub = NHibernateManager.FluentSession.Get<ImageThumb>(int.Parse(id));
 			if (imgThub != null)
 			{
+				if (!WebUserContext.IsAllowedTo(imgThub.ImageDBG.Folder.Id, "folder.preview") && !WebUserContext.IsAllowedViaSets(imgThub.ImageDBG, "set.images.preview"))
+					return "";
 				FileUtils.ByteArrayToFile(Server.MapPath("/files/l") + imgThub.ImageDBG.Id + ".jpg", imgThub.LargeThumb);
 				return HttpContext.Current.Request.ApplicationPath + "files/l" + imgThub.ImageDBG.Id + ".jpg";
 			}
@@ -163,6 +167,7 @@ public class Thumbnails : WebService
 		} finally
 		{
 			if (localSession != null) localSession.Close();
+			if (sessionFactory != null) sessionFactory.Dispose();
 		}
 		return "success";
 	}
