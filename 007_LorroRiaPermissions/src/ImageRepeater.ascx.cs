@@ -61,8 +61,8 @@ namespace LorroRiaPermissions
             if (contentTitle.Visible) {
                 contentTitle.InnerHtml = "<object type=\"image/svg+xml\" data=\"img/ic_" + filetype.ToLower() + ".svg\">[" + filetype.Substring(0, 1) + "]</object> ";
                 if (img.ImageAttributes != null)  {
-                    contentTitle.InnerHtml += (String.IsNullOrEmpty(img.ImageAttributes.Title)) ?
-                        img.FileName : img.ImageAttributes.Title;
+                    contentTitle.InnerHtml += HttpUtility.HtmlEncode((String.IsNullOrEmpty(img.ImageAttributes.Title)) ?
+                        img.FileName : img.ImageAttributes.Title);
                 }
             }
 
