@@ -116,7 +116,8 @@ namespace LorroRiaPermissions.Controllers
                 sw.Stop();
                 log.Debug(string.Format("html rendering: {0}", sw.Elapsed));
                 try{
-                string  workDir = new FileInfo(requestDTO.Settings.SaveFileByPath).Directory.ToString();
+                string  workDir = new FileInfo(Path.Combine(Path.GetTempPath(), requestDTO.Settings.SaveFileByPath)).Directory.ToString();
+                if (!(workDir + "/").StartsWith(Path.GetTempPath())) throw new UnauthorizedAccessException();
                 System.IO.File.WriteAllText(Path.Combine(workDir, string.Format("Report_{0}.html", requestDTO.Settings.Template)), finalHtml);
                 }catch{}
                 //
@@ -488,7 +489,7 @@ namespace LorroRiaPermissions.Controllers
         }
 
         /// <summary>
-        /// Save file to the disk if path is specified. Throws exception if selected save method is not valid file.
+        /// Save file to the disk if path is specified, inside the temp folder. Throws exception if selected save method is not valid file.
         /// </summary>
         /// <param name="requestDTO">Request data</param>
         /// <param name="file">Report file to save</param>
@@ -497,7 +498,11 @@ namespace LorroRiaPermissions.Controllers
         {
             if (!string.IsNullOrWhiteSpace(requestDTO.Settings.SaveFileByPath))
             {
-                path = requestDTO.Settings.SaveFileByPath;
+                path = Path.GetFullPath(Path.Combine(Path.GetTempPath(), requestDTO.Settings.SaveFileByPath));
+                if (!path.StartsWith(Path.GetTempPath()))
+                {
+                    throw new UnauthorizedAccessException();
+                }
                 if (Path.HasExtension(path))
                 {
                     if (Path.GetExtension(path) != ".pdf")
@@ -537,7 +542,10 @@ namespace LorroRiaPermissions.Controllers
                 orderUsHan = requestDTO.ImagesIds.ToList();
             }
 
-            List<int> orders = orderUsHan.Select(x => x.Id).ToList();
+            // Ids that are not in the database are left out, and so are their entries in the request.
+            List<int> orders = orderUsHan.Select(x => x.Id).Where(id => images.Any(im => im.Id == id)).ToList();
+            hasTitleBlockImage = hasTitleBlockImage && orders.Contains(requestDTO.Settings.TitleBlock.Image.Id);
+            requestDTO.ImagesIds = requestDTO.ImagesIds.Where(x => orders.Contains(x.Id)).ToArray();
             ImageDBG[] loadedImages = new ImageDBG[images.Count];
             Dictionary<int, ImageDBG> dictionary = images.ToDictionary(im => im.Id);
 
@@ -686,7 +694,7 @@ namespace LorroRiaPermissions.Controllers
                 //Available positions
                 if (_settings.Text != null)
                 {
-                    _sectionContent[(int)_settings.Text.Position] = String.Format("<th style='text-align: center'><span id='text'>{0}</span></th>", _settings.Text.Text);
+                    _sectionContent[(int)_settings.Text.Position] = String.Format("<th style='text-align: center'><span id='text'>{0}</span></th>", HttpUtility.HtmlEncode(_settings.Text.Text));
 
                 }
             }
