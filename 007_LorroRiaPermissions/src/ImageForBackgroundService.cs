@@ -37,17 +37,17 @@ namespace LorroRiaPermissions
                 string criteria = backgroundImage.Criteria;
                 List<ImageDBG> images = new List<ImageDBG>();
 
-                // These inner joins drop any image lacking one of the joined rows, and the joins
-                // repeat rows, hence Distinct.
+                // Outer joins keep an image that lacks one of the joined rows; the joins repeat
+                // rows, hence Distinct.
                 images = NHibernateManager.FluentSession.CreateCriteria<ImageDBG>()
                             .CreateAlias("ImageCustomMetadatas", "icm", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
-                            .CreateAlias("ImageKeywords", "ik")
-                            .CreateAlias("ImageAttributes", "ia")
-                            .CreateAlias("ImageGPS", "igps")
-                            .CreateAlias("ImageIPTC", "iptc")
-                            .CreateAlias("ImageLog", "sorttable")
-                            .CreateAlias("ImageInfo", "ii")
-                            .CreateAlias("FullTextSearch", "fts")
+                            .CreateAlias("ImageKeywords", "ik", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("ImageAttributes", "ia", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("ImageGPS", "igps", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("ImageIPTC", "iptc", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("ImageLog", "sorttable", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("ImageInfo", "ii", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("FullTextSearch", "fts", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .Add(NHibernate.Criterion.Restrictions.In("Id", backgroundImage.IdArray)).List<ImageDBG>().Distinct().ToList();
 
                 List<string> zonesNames = new List<string>();
