@@ -95,7 +95,7 @@ namespace LorroRiaPermissions
         }
 
         // Role 1 is shown with every permission ticked and locked; role 2 may only change
-        // "folder.view", every other box is locked without changing its ticked state.
+        // "set.view", every other box is locked without changing its ticked state.
         if(((Role) e.Item.DataItem).Id == 1)
         {
           li.Selected = true;
@@ -103,13 +103,13 @@ namespace LorroRiaPermissions
         }
         else if(((Role)e.Item.DataItem).Id == 2)
         {
-          if( p.FolderPermissionCode != "folder.view" )
+          if( p.FolderPermissionCode != "set.view" )
           {
             li.Enabled = false;
           }
           else
           {
-            li.Attributes.Add("class", Regex.Replace( "folder.view", @"\W", "-" ) );
+            li.Attributes.Add("class", Regex.Replace( "set.view", @"\W", "-" ) );
             li.Enabled = true;
           }
         }
