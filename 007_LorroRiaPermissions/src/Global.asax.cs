@@ -82,13 +82,15 @@ namespace LorroRiaPermissions
             try
             {
 
-                NHibernate.ISession session = NHibernateManager.FluentFactory.OpenSession();
-                EmailUploadService service = new EmailUploadService(session, FileUtils.GetPlatformFileUtils());
+                using (NHibernate.ISession session = NHibernateManager.FluentFactory.OpenSession())
+                {
+                    EmailUploadService service = new EmailUploadService(session, FileUtils.GetPlatformFileUtils());
 
-                service.ProcessMailbox();
+                    service.ProcessMailbox();
 
-                session.Flush();
-                session.Close();
+                    session.Flush();
+                    session.Close();
+                }
             }
             catch (Exception except)
             {
