@@ -236,7 +236,7 @@ namespace LorroRiaPermissions
             String contentType = MimeType.Get("jpg");
             String postfix = ".jpg";
 
-            if (thumb == null || thumb.SmallThumb == null || thumb.SmallThumb.Length == 0)
+            if (thumb == null || (isLarge ? thumb.LargeThumb : thumb.SmallThumb) == null || (isLarge ? thumb.LargeThumb : thumb.SmallThumb).Length == 0)
             {
                 ImageDBG img = NHibernateManager.FluentSession.Get<ImageDBG>(imageId);
                 contentType = MimeType.Get("png");
