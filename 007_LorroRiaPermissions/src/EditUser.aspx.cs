@@ -249,6 +249,7 @@ namespace LorroRiaPermissions
         protected void btnSave_Click(object sender, EventArgs e)
         {
             string newPassword = string.Empty;
+            bool mailFailed = false;
             User user;
             if (UserId == 0)
             {
@@ -333,6 +334,7 @@ namespace LorroRiaPermissions
                     catch (System.Exception)
                     {
                         msglMessages.Errors.Add("Account was created but system failed to send email with the password to the user's email address.");
+                        mailFailed = true;
                     }
                 }
                 else
@@ -353,6 +355,7 @@ namespace LorroRiaPermissions
                         catch (System.Exception)
                         {
                             msglMessages.Errors.Add("Account was modified but system failed to send email with the password to the user's email address.");
+                            mailFailed = true;
                         }
                     }
                 }
@@ -369,7 +372,8 @@ namespace LorroRiaPermissions
                 throw ex;
             }
 
-            this.Response.Redirect("~/Users.aspx");
+            // A mail failure stays on the page so that its message is seen.
+            if (!mailFailed) this.Response.Redirect("~/Users.aspx");
         }
 
         protected void btnCancel_Click(object sender, EventArgs e)
