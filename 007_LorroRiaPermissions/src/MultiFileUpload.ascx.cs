@@ -94,6 +94,8 @@ namespace LorroRiaPermissions
                     }
                 } catch (ImageException ex) {
                     msgInfo.Errors.Add(ex.Message);
+                } finally {
+                    System.IO.File.Delete(savePath);
                 }
             }
 

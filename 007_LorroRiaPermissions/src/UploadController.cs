@@ -88,6 +88,10 @@ namespace LorroRiaPermissions
                                     error = "Server error"
                                 });
                             }
+                            finally
+                            {
+                                System.IO.File.Delete(tempFile);
+                            }
 
                         }
                     }
