@@ -196,8 +196,8 @@ namespace LorroRiaPermissions
             catch { }
             try
             {
-                // Only a property of exactly int? fits; a plain int property matches none of these
-                // attempts and gets "".
+                // Only a property of exactly int? fits; a plain int property is left to the last
+                // attempt.
                 var displayName = ((TEntity)parentField).GetDisplayName(Expression.Lambda<Func<TEntity, int?>>(convertedProperty, new ParameterExpression[] { nameProp }));
                 labelValue = displayName;
                 return labelValue;
@@ -221,6 +221,15 @@ namespace LorroRiaPermissions
             {
                 var displayName = ((TEntity)parentField).GetDisplayName(Expression.Lambda<Func<TEntity, DateTime?>>(convertedProperty, new ParameterExpression[] { nameProp }));
                 labelValue = displayName;
+                return labelValue;
+            }
+            catch { }
+            try
+            {
+                // Any other property, such as a plain int, decimal, bool or DateTime, gets a lambda
+                // typed to the property itself.
+                var lambda = Expression.Lambda(typeof(Func<,>).MakeGenericType(typeof(TEntity), convertedProperty.Type), convertedProperty, nameProp);
+                labelValue = (string)typeof(DisplayName).GetMethod("GetDisplayName").MakeGenericMethod(typeof(TEntity), convertedProperty.Type).Invoke(null, new object[] { parentField, lambda });
                 return labelValue;
             }
             catch { }
