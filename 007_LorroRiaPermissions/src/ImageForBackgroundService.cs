@@ -38,14 +38,15 @@ namespace LorroRiaPermissions
                 List<ImageDBG> images = new List<ImageDBG>();
 
                 // Outer joins keep an image that lacks one of the joined rows; the joins repeat
-                // rows, hence Distinct.
+                // rows, hence Distinct. ImageLog is not aliased "sorttable", since
+                // StraitJoinInterceptor rewrites such a query for inner joins.
                 images = NHibernateManager.FluentSession.CreateCriteria<ImageDBG>()
                             .CreateAlias("ImageCustomMetadatas", "icm", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .CreateAlias("ImageKeywords", "ik", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .CreateAlias("ImageAttributes", "ia", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .CreateAlias("ImageGPS", "igps", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .CreateAlias("ImageIPTC", "iptc", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
-                            .CreateAlias("ImageLog", "sorttable", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
+                            .CreateAlias("ImageLog", "il", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .CreateAlias("ImageInfo", "ii", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .CreateAlias("FullTextSearch", "fts", NHibernate.SqlCommand.JoinType.LeftOuterJoin)
                             .Add(NHibernate.Criterion.Restrictions.In("Id", backgroundImage.IdArray)).List<ImageDBG>().Distinct().ToList();
