@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -61,6 +62,36 @@ namespace Web.Tests
             Assert.Equal(1L, WebSession.Scalar("select count(*) from role_users where user_key = @p0", user));
             string password = Regex.Match(Mail(email, "Your LorroRia Account was updated"), "Password: (.*)").Groups[1].Value.TrimEnd('\r');
             Assert.DoesNotContain("Login.aspx", new WebSession().SignIn(id, password).RequestMessage.RequestUri.ToString());
+
+            // An address the mail cannot go to: the page stays and says so.
+            web.Get("/EditUser.aspx");
+            web.PostBack("/EditUser.aspx", P + "txtLogin", id + "m", P + "txtEmail", id + "m", P + "rblIsActive", "True", P + "ckbRandomPassword", "on", P + "btnSave", "Save");
+            Assert.Contains("Account was created but system failed to send email", web.Html);
+        }
+
+        [Fact]
+        public void EditUser_ListsTheUploadFoldersTheUserMayView()
+        {
+            var web = Admin();
+            int role = Insert("insert into roles (role_name, role_type, is_default) values (@p0, 'A', 0)", id);
+            int user = NewUser(id, "Pass5555", role);
+            int seen = Insert("insert into folders (folder_fullpath, folder_state) values (@p0, 'online')", "/var/lib/lorroria/images\\" + id + "seen");
+            Insert("insert into folders (folder_fullpath, folder_state) values (@p0, 'online')", "/var/lib/lorroria/images\\" + id + "hidden");
+            WebSession.Scalar("update folders set permissions_parent_id = folder_id where folder_id = @p0", seen);
+            int view = Insert("insert into permissions (permission_code, permission_type, folder_id, folder_permission_id) " +
+                "select concat('folder.view.', @p0), 'F', @p0, id from folder_permissions where folder_permission_code = 'folder.view'", seen);
+            Insert("insert into role_permissions (role_id, permission_id) values (@p0, @p1)", role, view);
+            WebSession.Scalar("update configsettings set folder_per_user = 1");
+            try
+            {
+                web.Get("/EditUser.aspx?user=" + user);
+            }
+            finally
+            {
+                WebSession.Scalar("update configsettings set folder_per_user = 0");
+            }
+            Assert.Contains(id + "seen</option>", web.Html);
+            Assert.DoesNotContain(id + "hidden</option>", web.Html);
         }
 
         [Fact]
@@ -152,8 +183,11 @@ namespace Web.Tests
             int preview = Convert.ToInt32(WebSession.Scalar("select id from folder_permissions where folder_permission_code = 'set.images.preview'"));
             string url = "/SetsPermissions.aspx?set=" + set;
             web.Get(url);
-            web.PostBack(url, RoleBox(web.Html, role, view), view.ToString(), RoleBox(web.Html, role, preview), preview.ToString(), P + "btnSave", "Save");
+            web.PostBack(url, RoleBox(web.Html, role, view), view.ToString(), RoleBox(web.Html, role, preview), preview.ToString(),
+                RoleBox(web.Html, 2, view), view.ToString(), P + "btnSave", "Save");
             Assert.Equal(2L, WebSession.Scalar("select count(*) from role_permissions rp join permissions p on p.id = rp.permission_id where p.set_id = @p0 and rp.role_id = @p1", set, role));
+            // The anonymous role may change its View set box.
+            Assert.Equal(1L, WebSession.Scalar("select count(*) from role_permissions rp join permissions p on p.id = rp.permission_id where p.set_id = @p0 and rp.role_id = 2", set));
         }
 
         [Fact]
@@ -222,6 +256,28 @@ namespace Web.Tests
             long defaults = (long)WebSession.Scalar("select count(*) from roles where is_default = 1");
             Assert.Equal(defaults + (homeFolder ? 1 : 0), WebSession.Scalar("select count(*) from role_users where user_key = @p0", user));
             Assert.Equal(homeFolder ? 1L : 0L, WebSession.Scalar("select count(*) from folders where folder_fullpath like @p0", "%Home_" + id));
+        }
+
+        [Fact]
+        public void Gallery_ShowsTheImageTitleAsText()
+        {
+            var web = Admin();
+            Directory.CreateDirectory("/var/lib/lorroria/images/" + id);
+            int folder = Insert("insert into folders (folder_fullpath, folder_state) values (@p0, 'online')", "\\var\\lib\\lorroria\\images\\" + id);
+            var form = new MultipartFormDataContent { { new ByteArrayContent(Convert.FromBase64String(UploadReportTests.Jpeg)), "files[]", "a.jpg" } };
+            web.Client.PostAsync("/Upload/Handle/" + folder, form).Wait();
+            WebSession.Scalar("update stdattrs set title = 'Fish & Chips' where img_id = (select img_id from images where folder_id = @p0)", folder);
+            WebSession.Scalar("update configsettings set title_photos = 1");
+            try
+            {
+                web.Get("/gallery");
+                web.PostBack("/gallery", "__EVENTTARGET", P + "lbSearch", P + "hdnSelectedFolder", folder.ToString());
+            }
+            finally
+            {
+                WebSession.Scalar("update configsettings set title_photos = 0");
+            }
+            Assert.Contains("Fish &amp; Chips", web.Html);
         }
 
         [Fact]

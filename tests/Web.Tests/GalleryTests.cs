@@ -214,12 +214,16 @@ namespace Web.Tests
             foreach (var query in new[] { "thumb=1&id=", "thumb=2&id=", "preview=1&id=", "SI=1&id=", "id=" })
                 Assert.Equal("image/jpeg", web.Get("/Download.aspx?" + query + g.Ids[0]).Content.Headers.ContentType.MediaType);
             Assert.Equal("error_download_SI.gif", web.Get("/Download.aspx?SI=1&id=999999999").Content.Headers.ContentDisposition.FileName.Trim('"'));
+            WebSession.Scalar("update imagethumbs set large_thumb = null where img_id = @p0", g.Ids[4]);
+            Assert.Equal("image/png", web.Get("/Download.aspx?thumb=2&id=" + g.Ids[4]).Content.Headers.ContentType.MediaType);
 
             var viewer = SignedIn(g.Viewer);
             Assert.Equal(HttpStatusCode.OK, viewer.Get("/Download.aspx?preview=1&id=" + g.Ids[0]).StatusCode);
             Assert.Equal(HttpStatusCode.OK, viewer.Get("/Download.aspx?thumb=1&id=" + g.Ids[0]).StatusCode);
             Assert.Equal(HttpStatusCode.Forbidden, viewer.Get("/Download.aspx?id=" + g.Ids[0]).StatusCode);
             Assert.Contains("<h1>Unauthorized</h1>", viewer.Html);
+            Choose(viewer, "/", g.Folder);
+            Assert.Equal(HttpStatusCode.Forbidden, viewer.PostBack("/", "__EVENTTARGET", P + "lbDownloadFile", P + "dwnldButtonId", g.Ids[0].ToString()).StatusCode);
         }
 
         [Fact]
@@ -236,6 +240,13 @@ namespace Web.Tests
             Assert.Equal("Received file is not of any known image type.", Call(web, "Thumbnails.asmx/Change", "{\"id\":\"" + g.Ids[2] + "\",\"type\":\"text/plain\",\"data\":\"" + data + "\"}"));
             Assert.Equal("success", Call(web, "Thumbnails.asmx/Change", "{\"id\":\"" + g.Ids[2] + "\",\"type\":\"image/jpeg\",\"data\":\"" + data + "\"}"));
             Assert.Equal("You have no permission for this action in current folder.", Call(SignedIn(g.Viewer), "Thumbnails.asmx/Change", "{\"id\":\"" + g.Ids[2] + "\",\"type\":\"image/jpeg\",\"data\":\"" + data + "\"}"));
+
+            // A user of a role without rights in the folder gets no thumbnails.
+            int role = Convert.ToInt32(WebSession.Scalar("insert into roles (role_name, role_type, is_default) values (@p0, 'U', 0); select last_insert_id()", g.Tag + "n"));
+            NewUser(g.Tag + "n", role, false);
+            var other = SignedIn(g.Tag + "n");
+            Assert.Equal("", Call(other, "Thumbnails.asmx/GetSmallThumbnail", "{\"id\":\"" + g.Ids[2] + "\"}"));
+            Assert.Equal("", Call(other, "Thumbnails.asmx/GetLargeThumbnail", "{\"id\":\"" + g.Ids[2] + "\"}"));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace Web.Tests
     // Image upload (MVC and WebForms), the /api services and the PDF report of the running app (start-web.sh lorroria_web).
     public class UploadReportTests
     {
-        const string Jpeg = "/9j/4AAQSkZJRgABAQAAAQABAAD/2wBDABQODxIPDRQSEBIXFRQYHjIhHhwcHj0sLiQySUBMS0dARkVQWnNiUFVtVkVGZIhlbXd7gYKBTmCNl4x9lnN+gXz/2wBDARUXFx4aHjshITt8U0ZTfHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHz/wAARCAAMABADASIAAhEBAxEB/8QAFQABAQAAAAAAAAAAAAAAAAAAAAX/xAAUEAEAAAAAAAAAAAAAAAAAAAAA/8QAFQEBAQAAAAAAAAAAAAAAAAAABQb/xAAUEQEAAAAAAAAAAAAAAAAAAAAA/9oADAMBAAIRAxEAPwCkAmiz/9k=";
+        internal const string Jpeg = "/9j/4AAQSkZJRgABAQAAAQABAAD/2wBDABQODxIPDRQSEBIXFRQYHjIhHhwcHj0sLiQySUBMS0dARkVQWnNiUFVtVkVGZIhlbXd7gYKBTmCNl4x9lnN+gXz/2wBDARUXFx4aHjshITt8U0ZTfHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHx8fHz/wAARCAAMABADASIAAhEBAxEB/8QAFQABAQAAAAAAAAAAAAAAAAAAAAX/xAAUEAEAAAAAAAAAAAAAAAAAAAAA/8QAFQEBAQAAAAAAAAAAAAAAAAAABQb/xAAUEQEAAAAAAAAAAAAAAAAAAAAA/9oADAMBAAIRAxEAPwCkAmiz/9k=";
         readonly string id = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         [Fact]
@@ -27,6 +27,10 @@ namespace Web.Tests
             Assert.Equal(2, Regex.Matches(json, "\"url\":\"/Download.aspx\\?id=\\d+\"").Count);
             Assert.Contains("{\"name\":\"notes.txt\",\"length\":0,\"size\":8,\"error\":\"Could not process image\"", json);
             Assert.Equal(2L, WebSession.Scalar("select count(*) from images where folder_id = @p0", folder));
+
+            // The uploaded file's temporary copy is removed.
+            web.Client.PostAsync("/Upload/Handle/" + folder, new MultipartFormDataContent { { new StringContent(id), "files[]", "notes.txt" } }).Wait();
+            Assert.DoesNotContain(Directory.GetFiles(Path.GetTempPath()), f => new FileInfo(f).Length == id.Length && File.ReadAllText(f) == id);
         }
 
         [Fact]
@@ -120,15 +124,20 @@ namespace Web.Tests
             int[] images = Upload(web, 2);
             int map = Insert("insert into map (name) values (@p0)", id + "map");
             Insert("insert into zone (zone_name, map_id) values (@p0, @p1), (@p2, @p1)", id + "high", map, id + "low");
+            // An image without metadata rows but its zone and speed.
+            int bare = Insert("insert into images (folder_id, img_loc, img_state) values (@p0, @p1, 'online')", NewFolder(), "\\tmp\\" + id + ".jpg");
+            Insert("insert into zone (zone_name, map_id) values (@p0, @p1)", id + "bare", map);
             int zone = Insert("insert into custom_metadata_definition (label) values ('Zone')");
             int speed = Insert("insert into custom_metadata_definition (label) values ('GroupSpeed')");
             Insert("insert into imagescustommetadata (img_id, custom_metadata_definition_id, data_value) values " +
-                "(@p0, @p2, @p4), (@p0, @p3, '95'), (@p1, @p2, @p5), (@p1, @p3, '40')", images[0], images[1], zone, speed, id + "high", id + "low");
+                "(@p0, @p2, @p4), (@p0, @p3, '95'), (@p1, @p2, @p5), (@p1, @p3, '40'), (@p6, @p2, @p7), (@p6, @p3, '60')",
+                images[0], images[1], zone, speed, id + "high", id + "low", bare, id + "bare");
 
-            var json = PostJson(web, "/api/ImageForBackground/idarray", "{\"IdArray\":[" + images[0] + "," + images[1] + "],\"Criteria\":\"GroupSpeed\"}");
+            var json = PostJson(web, "/api/ImageForBackground/idarray", "{\"IdArray\":[" + images[0] + "," + images[1] + "," + bare + "],\"Criteria\":\"GroupSpeed\"}");
             Assert.Contains("\"name\":\"" + id + "map\"", json);
             Assert.Matches("\"name\":\"" + id + "high\".*?\"zoneColor\":\"Red\",\"criteriaValue\":95", json);
             Assert.Matches("\"name\":\"" + id + "low\".*?\"zoneColor\":\"Cyan\",\"criteriaValue\":40", json);
+            Assert.Matches("\"name\":\"" + id + "bare\".*?\"criteriaValue\":60", json);
 
             web.Get("/Background/Images");
             Assert.Contains("/api/ImageForBackground/idarray", web.Html);
@@ -162,6 +171,13 @@ namespace Web.Tests
             Assert.Contains("<th>" + id + " field</th><td>custom value</td>", html);
             Assert.Matches("<img src=\"[^\"]*/files/tempDownload/a[^\"]*.jpg\"", html);
             File.Delete(save);
+
+            // A path outside the temp folder is refused; an id missing from the database is left out.
+            string outside = "/var/lib/lorroria/mail/" + id + ".pdf";
+            Assert.Equal(HttpStatusCode.BadRequest, web.Client.PostAsync("/PDF/Generate", new StringContent(request.Replace("{save}", outside), Encoding.UTF8, "application/json")).Result.StatusCode);
+            Assert.False(File.Exists(outside));
+            var missing = web.Client.PostAsync("/PDF/Generate", new StringContent(request.Replace("{save}", "").Replace("[{\"Id\":", "[{\"Id\":999999999},{\"Id\":"), Encoding.UTF8, "application/json")).Result;
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(missing.Content.ReadAsByteArrayAsync().Result, 0, 4));
         }
 
         [Fact]
