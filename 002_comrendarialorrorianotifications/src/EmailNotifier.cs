@@ -4,8 +4,6 @@ using System.Linq;
 using System.Net.Mail;
 using com.rendaria.lorroria.dao;
 using System.Net;
-using System.Security.Cryptography.X509Certificates;
-using System.Net.Security;
 
 namespace com.rendaria.lorroria.notifications
 {
@@ -44,14 +42,6 @@ namespace com.rendaria.lorroria.notifications
         public EmailNotifier(SmtpSettings aSmtp)
         {
             smtpSettings = aSmtp;
-
-            //Workaround for SMTP servers which use self-signed certificates and generate cert day mismatch errors
-            //http://stackoverflow.com/questions/922274/c-sharp-smtpclient-fails-when-sending-email-on-multiple-threads-at-the-same-time-s
-            System.Net.ServicePointManager.ServerCertificateValidationCallback =
-                delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
-                {
-                    return true;
-                };
         }
 
         public void SendNewUserEmail(User user, String password)

@@ -165,6 +165,7 @@ public class CoreTests
         using (var session = Factory.OpenSession())
         {
             var notifier = UserContext.GetEmailNotifier(session);
+            Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
             var admin = session.Get<User>(1);
             using (SmtpSink.Server.Start(SmtpPort, mailDir))
             {
