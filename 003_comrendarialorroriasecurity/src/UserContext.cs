@@ -50,7 +50,7 @@ namespace com.rendaria.lorroria.security
 		public static EmailNotifier GetEmailNotifier(ISession session){
 			try {
 
-				ConfigSettings cfg = session.Load<ConfigSettings>(DBG_DEFAULT_UI_USER);
+				ConfigSettings cfg = session.Get<ConfigSettings>(DBG_DEFAULT_UI_USER);
 				SmtpSettings cfgSettings;
 				if (cfg != null) {
 					cfgSettings = new SmtpSettings(cfg);

@@ -179,6 +179,12 @@ public class CoreTests
             session.Close();
             Assert.Throws<ApplicationException>(() => UserContext.GetEmailNotifier(session));
         }
+        using (var session = Factory.OpenSession())
+        {
+            session.BeginTransaction();
+            session.CreateSQLQuery("DELETE FROM configsettings").ExecuteUpdate();
+            Assert.NotNull(UserContext.GetEmailNotifier(session));
+        }
 
         var mails = Directory.GetFiles(mailDir).OrderBy(f => f).Select(File.ReadAllText).ToList();
         Assert.Equal(5, mails.Count);
