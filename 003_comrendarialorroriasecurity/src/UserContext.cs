@@ -165,6 +165,7 @@ namespace com.rendaria.lorroria.security
         
 		private static void StartLorroRiaSession(User user, ISession session)
 		{
+			isAuthenticated = false;
 			if (user != null)
 			{
 				lorroriaSession = new dao.Session();
@@ -236,6 +237,7 @@ namespace com.rendaria.lorroria.security
 		public static bool Logout()
 		{
 			user = null;
+			userRoles = null;
 			isAuthenticated = false;
 			ISession session = NHibernateContext.FluentFactory.OpenSession();
 			session.Delete("from Session s where s.Id = ?", lorroriaSession.Id, NHibernateUtil.Int32);
@@ -686,6 +688,7 @@ namespace com.rendaria.lorroria.security
 			string newPassword = Util.GetStrongPassword();
 			try
 			{
+				session.BeginTransaction();
 				User user = session.Get<User>(userId);
 				user.Password = Util.EncodePasswordMD5(newPassword);
 				user.IsTemporaryPassword = true;
@@ -694,6 +697,7 @@ namespace com.rendaria.lorroria.security
 				{
 					EmailNotifier.SendPasswordResetEmail(user, newPassword);
 				}
+				session.Transaction.Commit();
 			}
 			catch (Exception ex)
 			{

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Mail;
 using System.Net.Sockets;
 using System.Text;
+using com.rendaria.lorroria;
 using com.rendaria.lorroria.dao;
 using com.rendaria.lorroria.security;
 using com.rendaria.lorroria.service;
@@ -34,11 +35,27 @@ public class CoreTests
     static ISessionFactory Build()
     {
         Sql("UPDATE configsettings SET root_directory = @p0, smtp_port = @p1 WHERE users_id = 'DBG_Default_UI_User'", Root, SmtpPort.ToString());
-        var cfg = new NHibernate.Cfg.Configuration();
-        cfg.SetProperty("dialect", "NHibernate.Dialect.MySQL5Dialect");
-        cfg.SetProperty("connection.driver_class", "NHibernate.Driver.MySqlDataDriver");
-        cfg.SetProperty("connection.connection_string", Db);
-        return Fluently.Configure(cfg).Mappings(m => m.FluentMappings.AddFromAssemblyOf<User>()).BuildSessionFactory();
+        return OwnDomain.Connect();
+    }
+
+    // Touches no static field of CoreTests, so it runs in another AppDomain without repeating Build there.
+    static class OwnDomain
+    {
+        internal static ISessionFactory Connect()
+        {
+            var cfg = new NHibernate.Cfg.Configuration();
+            cfg.SetProperty("dialect", "NHibernate.Dialect.MySQL5Dialect");
+            cfg.SetProperty("connection.driver_class", "NHibernate.Driver.MySqlDataDriver");
+            cfg.SetProperty("connection.connection_string", Db);
+            return Fluently.Configure(cfg).Mappings(m => m.FluentMappings.AddFromAssemblyOf<User>()).BuildSessionFactory();
+        }
+
+        internal static void RecoverCarol()
+        {
+            NHibernateContext.FluentFactory = Connect();
+            using (var session = NHibernateContext.FluentFactory.OpenSession())
+                UserContext.PasswordRecoverySetTemporaryPassword(session.QueryOver<User>().Where(u => u.LogicalId == "carol").SingleOrDefault().Id, false);
+        }
     }
 
     static string Sql(string sql, params object[] args)
@@ -196,5 +213,28 @@ public class CoreTests
             Assert.Contains("Subject: " + expected[i].Split('|')[0], mails[i]);
             Assert.Contains(expected[i].Split('|')[1], mails[i]);
         }
+    }
+
+    [Fact]
+    public void LoginAsAnotherUserOrWithAWrongPasswordKeepsNoEarlierRights()
+    {
+        NHibernateContext.FluentFactory = Factory;
+        Sql("DELETE FROM users WHERE users_id = 'bob'; INSERT INTO users (users_id, users_pw, users_active) VALUES ('bob', @p0, 1)", Util.EncodePasswordMD5("bob-pw"));
+        UserContext.Login("admin", "admin");
+        Assert.Contains(UserContext.UserRoles, r => r.Id == UserContext.ROLE_SUPERADMIN_ID);
+        UserContext.Logout();
+        UserContext.Login("bob", "bob-pw");
+        Assert.Empty(UserContext.UserRoles);
+        UserContext.Login("bob", "wrong");
+        Assert.False(UserContext.IsAuthenticated);
+    }
+
+    [Fact]
+    public void PasswordRecoveryStoresTheNewTemporaryPassword()
+    {
+        Sql("DELETE FROM users WHERE users_id = 'carol'; INSERT INTO users (users_id, users_pw, users_active) VALUES ('carol', 'old', 1)");
+        // Util.GetStrongPassword loads System.Web's Membership, so recovery runs in an AppDomain of its own.
+        FileUtilsTests.Run(OwnDomain.RecoverCarol);
+        Assert.Equal("1", Sql("SELECT users_pw <> 'old' AND users_temp_password FROM users WHERE users_id = 'carol'"));
     }
 }

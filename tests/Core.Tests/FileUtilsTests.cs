@@ -78,7 +78,7 @@ public class FileUtilsTests
 
     // Under the test host, System.Web (Membership) turns Mono's ConfigurationManager to an empty web
     // configuration for the whole AppDomain, so these calls run in an AppDomain of their own.
-    static AppDomain Run(CrossAppDomainDelegate action)
+    internal static AppDomain Run(CrossAppDomainDelegate action)
     {
         var domain = AppDomain.CreateDomain("web", null, AppDomain.CurrentDomain.SetupInformation);
         domain.DoCallBack(action);
