@@ -22,7 +22,7 @@ namespace com.rendaria.lorroria.dao
             var m = o as AppInfo;
             if (m != null)
             {
-                return m.ProgrammVersion.Trim().Equals(ProgrammVersion) && DbVersion.Equals(m.DbVersion);
+                return string.Equals(m.ProgrammVersion, ProgrammVersion) && DbVersion.Equals(m.DbVersion);
             }
 
             return false;

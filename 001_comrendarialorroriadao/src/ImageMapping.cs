@@ -46,7 +46,7 @@ namespace com.rendaria.lorroria.dao
             HasOne<FullTextSearch>(x => x.FullTextSearch).Fetch.Join().Cascade.All();
 
             // many to many mappings
-            HasManyToMany<VirtualSet>(x => x.VirtualSets).Cascade.All().Inverse().Table("bucketimages").ParentKeyColumn("img_id").ChildKeyColumn("bucket_id");
+            HasManyToMany<VirtualSet>(x => x.VirtualSets).Cascade.SaveUpdate().Inverse().Table("bucketimages").ParentKeyColumn("img_id").ChildKeyColumn("bucket_id");
         }
     }
 }

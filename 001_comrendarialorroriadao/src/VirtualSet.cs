@@ -117,9 +117,9 @@ namespace com.rendaria.lorroria.dao
 
             References(x => x.Group).Class(typeof(VirtualSetsGroup)).Fetch.Join().Column("bucket_grp_id");
 
-            // Cascade.All carries save, update and delete to the images themselves, not only to
-            // their link rows in bucketimages.
-            HasManyToMany(x => x.Images).Cascade.All().Table("bucketimages").ParentKeyColumn("bucket_id").ChildKeyColumn
+            // Cascade.SaveUpdate carries save and update to the images; deleting a set removes
+            // only its link rows in bucketimages, not the images, which other sets may share.
+            HasManyToMany(x => x.Images).Cascade.SaveUpdate().Table("bucketimages").ParentKeyColumn("bucket_id").ChildKeyColumn
                 ("img_id");
         }
     }

@@ -139,11 +139,6 @@ namespace com.rendaria.lorroria.dao
             else
             {
                 builder.Add(")");
-
-                if (relevanceSort)
-                {
-                    builder.Add(") ");
-                }
             }
 
             if (relevanceSort)
@@ -159,7 +154,7 @@ namespace com.rendaria.lorroria.dao
                 }
                 else
                 {
-                    builder.Add(")");
+                    builder.Add("))");
                 }
             }
 

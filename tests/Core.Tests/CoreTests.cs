@@ -155,6 +155,41 @@ public class CoreTests
     }
 
     [Fact]
+    public void FullTextCriterionSortsByRelevanceWithAndWithoutBooleanMode()
+    {
+        using (var session = Factory.OpenSession())
+            foreach (bool booleanMode in new[] { true, false })
+                Assert.Empty(session.CreateCriteria<FullTextSearch>().Add(new FullTextSearchCriterion("Text", "nosuchword", booleanMode, true)).List());
+    }
+
+    [Fact]
+    public void DeletingASetOrAnImageKeepsWhatOthersShare()
+    {
+        string img = Sql("INSERT INTO images (img_loc) VALUES ('shared.jpg'); SELECT LAST_INSERT_ID()");
+        string a = Sql("INSERT INTO buckets (name) VALUES ('a'); SELECT LAST_INSERT_ID()");
+        string b = Sql("INSERT INTO buckets (name) VALUES ('b'); SELECT LAST_INSERT_ID()");
+        Sql("INSERT INTO bucketimages VALUES (@p0, @p2), (@p1, @p2)", a, b, img);
+        using (var session = Factory.OpenSession())
+        {
+            session.Delete(session.Get<VirtualSet>(int.Parse(a)));
+            session.Flush();
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM images i JOIN bucketimages s ON s.img_id = i.img_id WHERE i.img_id = @p0", img));
+            session.Delete(session.Get<ImageDBG>(int.Parse(img)));
+            session.Flush();
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM buckets WHERE bucket_id = @p0", b));
+        }
+    }
+
+    [Fact]
+    public void AppInfoEqualityIsSymmetricAndTakesNullVersions()
+    {
+        AppInfo plain = new AppInfo { ProgrammVersion = "1.0" }, padded = new AppInfo { ProgrammVersion = " 1.0 " }, none = new AppInfo();
+        Assert.Equal(plain.Equals(padded), padded.Equals(plain));
+        Assert.False(none.Equals(plain));
+        Assert.True(none.Equals(new AppInfo()));
+    }
+
+    [Fact]
     public void AddFolderCreatesDirectoryRowsAndRootPermissions()
     {
         using (var session = Factory.OpenSession())
