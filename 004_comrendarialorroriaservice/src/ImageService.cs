@@ -130,7 +130,8 @@ namespace com.rendaria.lorroria.service
                 log.Info(string.Format("Failed to add image {0} to the database. Error Message: {1}", filename, iex.Message));
                 log.Info(string.Format("Failed to add image {0} to the database. Stack Trace: {1}", filename, iex.StackTrace));
 
-                session.Transaction.Rollback();
+                if (session.Transaction.IsActive)
+                    session.Transaction.Rollback();
                 throw new ImageException(string.Format("Failed to add image {0} to the database.", filename));
             }
         }

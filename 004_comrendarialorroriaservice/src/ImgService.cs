@@ -28,7 +28,7 @@ namespace com.rendaria.lorroria.service
             bool success = true;
             foreach (var imageId in imageIds)
             {
-                success = success && UpdateFullTextIndexForImage(imageId, session);
+                success = UpdateFullTextIndexForImage(imageId, session) && success;
             }
             session.Close();
             return success;

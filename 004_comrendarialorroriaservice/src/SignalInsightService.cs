@@ -108,7 +108,7 @@ namespace com.rendaria.lorroria.service
             var thumbTempFile = FileUtils.GetPlatformFileUtils().GetDownloadFileName(image.ImageLocation, DateTime.Now, image.FileName, Path.GetTempPath());
 
             // Debug mode saves the HTML, the rendered result and a copy of the source under one
-            // GUID in htmlDebugFolder; the copy needs thumbTempFile to exist.
+            // GUID in htmlDebugFolder; the copy is made only when thumbTempFile exists.
             if (isDebugMode)
             {
                 string html = MakeHtmlForImage(id, isReproduce, withImage, imageName, thumbTempFile, imageDbg: image);
@@ -122,7 +122,8 @@ namespace com.rendaria.lorroria.service
                 string htmlToCreateFinalFileName = Path.Combine(htmlDebugFolder, guid + ".html");
                 string resultFileName = Path.Combine(htmlDebugFolder, guid + ".result.jpg");
                 string sourceFileName = Path.Combine(htmlDebugFolder, guid + ".source.jpg");
-                File.Copy(thumbTempFile, sourceFileName);
+                if (File.Exists(thumbTempFile))
+                    File.Copy(thumbTempFile, sourceFileName);
                 File.WriteAllBytes(resultFileName, imageBytes);
                 File.WriteAllText(htmlToCreateFinalFileName, html);
             }

@@ -41,7 +41,7 @@ namespace com.rendaria.lorroria.service
 
 
             // Works on a randomly named copy so Ghostscript never touches the source file; the
-            // copy and the thumbnails are never deleted here.
+            // copy and the thumbnails are deleted when done.
             string tempFilename = Path.Combine(tempFolder, Path.GetRandomFileName());
             File.Copy(filename, tempFilename);
             string smallThumb = Path.Combine(tempFolder, Path.GetRandomFileName());
@@ -68,6 +68,12 @@ namespace com.rendaria.lorroria.service
             catch (IOException iex)
             {
                 log.Warn("Failed to create thumbnails with ghostscript for file " + tempFilename, iex);
+            }
+            finally
+            {
+                File.Delete(tempFilename);
+                File.Delete(smallThumb);
+                File.Delete(largeThumb);
             }
             return thumb;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -134,9 +135,12 @@ public class CoreTests
             Assert.Contains("uploads photo.jpg Jane Roe Acme Cam 3000", Sql("SELECT text FROM fulltextsearch WHERE img_id = @p0", id));
 
             string eps = Upload("%!PS-Adobe-3.0 EPSF-3.0\n%%BoundingBox: 0 0 40 30\n1 0 0 setrgbcolor 0 0 40 30 rectfill\nshowpage\n%%EOF\n");
+            string temp = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files/tempDownload")).FullName;
+            int tempFiles = Directory.GetFiles(temp).Length;
             var vector = service.SaveNewImageToDbg(eps, "drawing.eps", folder, admin);
             using (var thumb = System.Drawing.Image.FromStream(new MemoryStream(session.Get<ImageThumb>(vector.Id).SmallThumb)))
                 Assert.Equal(new System.Drawing.Size(95, 71), thumb.Size);
+            Assert.Equal(tempFiles, Directory.GetFiles(temp).Length);
         }
     }
 
@@ -151,6 +155,22 @@ public class CoreTests
             Assert.Equal("0", Sql("SELECT COUNT(*) FROM images WHERE img_loc LIKE '%notes.txt'"));
             Assert.Equal("Can't add file missing.jpg to this folder.",
                 Assert.Throws<ImageException>(() => service.SaveNewImageToDbg(Path.Combine(Root, "missing.tmp"), "missing.jpg", folder, null)).Message);
+        }
+    }
+
+    [Fact]
+    public void FullTextIndexBatchGoesOnPastAMissingImage()
+    {
+        NHibernateContext.FluentFactory = Factory;
+        using (var session = Factory.OpenSession())
+        {
+            var folder = new FolderService(session, FileUtils.GetPlatformFileUtils()).GetOrCreateFolder("batch");
+            string jpeg = Upload("");
+            File.WriteAllBytes(jpeg, JpegWithExif());
+            int id = new ImageService(session, FileUtils.GetPlatformFileUtils()).SaveNewImageToDbg(jpeg, "batch.jpg", folder, null).Id;
+            Sql("DELETE FROM fulltextsearch WHERE img_id = @p0", id);
+            Assert.False(ImgService.UpdateFullTextIndexForImage(new List<int> { -1, id }));
+            Assert.Contains("batch.jpg", Sql("SELECT text FROM fulltextsearch WHERE img_id = @p0", id));
         }
     }
 
