@@ -254,8 +254,8 @@ namespace com.rendaria.lorroria.util {
                     }
                 }
 
-                // Resizing always reads from the raw copy (2).
-                if ((maxWidth + maxHeight) > 0) {
+                // Resizing, and converting when 3 is not there, always reads from the raw copy (2).
+                if ((maxWidth + maxHeight) > 0 || !File.Exists(fileLocalPath3)) {
                     fileLocalPath3 = ImgUtil.GetResizedImageLocalPath(fileLocalPath2, maxWidth, maxHeight, convertToJpeg);
                 }
 

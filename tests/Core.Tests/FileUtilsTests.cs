@@ -44,6 +44,12 @@ public class FileUtilsTests
 
         Assert.Null(utils.GetDownloadFileName(dbPath, stamp.AddDays(1), "pic.jpg", cache));
         Assert.Null(utils.GetDownloadFileName(dbPath, null, "pic.jpg", cache));
+
+        using (var bmp = new Bitmap(40, 30))
+            bmp.Save(Path.Combine(dir, "pic.png"), ImageFormat.Png);
+        string converted = utils.GetDownloadFileName(Path.Combine(dir, "pic.png").Replace('/', '\\'), stamp, "pic.png", cache, 0, 0, true);
+        using (var img = Image.FromFile(converted))
+            Assert.Equal(ImageFormat.Jpeg.Guid, img.RawFormat.Guid);
     }
 
     [Fact]
