@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Mail;
 using System.Net.Sockets;
 using System.Text;
+using com.rendaria.lorroria;
 using com.rendaria.lorroria.dao;
 using com.rendaria.lorroria.security;
 using com.rendaria.lorroria.service;
@@ -34,11 +36,27 @@ public class CoreTests
     static ISessionFactory Build()
     {
         Sql("UPDATE configsettings SET root_directory = @p0, smtp_port = @p1 WHERE users_id = 'DBG_Default_UI_User'", Root, SmtpPort.ToString());
-        var cfg = new NHibernate.Cfg.Configuration();
-        cfg.SetProperty("dialect", "NHibernate.Dialect.MySQL5Dialect");
-        cfg.SetProperty("connection.driver_class", "NHibernate.Driver.MySqlDataDriver");
-        cfg.SetProperty("connection.connection_string", Db);
-        return Fluently.Configure(cfg).Mappings(m => m.FluentMappings.AddFromAssemblyOf<User>()).BuildSessionFactory();
+        return OwnDomain.Connect();
+    }
+
+    // Touches no static field of CoreTests, so it runs in another AppDomain without repeating Build there.
+    static class OwnDomain
+    {
+        internal static ISessionFactory Connect()
+        {
+            var cfg = new NHibernate.Cfg.Configuration();
+            cfg.SetProperty("dialect", "NHibernate.Dialect.MySQL5Dialect");
+            cfg.SetProperty("connection.driver_class", "NHibernate.Driver.MySqlDataDriver");
+            cfg.SetProperty("connection.connection_string", Db);
+            return Fluently.Configure(cfg).Mappings(m => m.FluentMappings.AddFromAssemblyOf<User>()).BuildSessionFactory();
+        }
+
+        internal static void RecoverCarol()
+        {
+            NHibernateContext.FluentFactory = Connect();
+            using (var session = NHibernateContext.FluentFactory.OpenSession())
+                UserContext.PasswordRecoverySetTemporaryPassword(session.QueryOver<User>().Where(u => u.LogicalId == "carol").SingleOrDefault().Id, false);
+        }
     }
 
     static string Sql(string sql, params object[] args)
@@ -117,9 +135,12 @@ public class CoreTests
             Assert.Contains("uploads photo.jpg Jane Roe Acme Cam 3000", Sql("SELECT text FROM fulltextsearch WHERE img_id = @p0", id));
 
             string eps = Upload("%!PS-Adobe-3.0 EPSF-3.0\n%%BoundingBox: 0 0 40 30\n1 0 0 setrgbcolor 0 0 40 30 rectfill\nshowpage\n%%EOF\n");
+            string temp = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files/tempDownload")).FullName;
+            int tempFiles = Directory.GetFiles(temp).Length;
             var vector = service.SaveNewImageToDbg(eps, "drawing.eps", folder, admin);
             using (var thumb = System.Drawing.Image.FromStream(new MemoryStream(session.Get<ImageThumb>(vector.Id).SmallThumb)))
                 Assert.Equal(new System.Drawing.Size(95, 71), thumb.Size);
+            Assert.Equal(tempFiles, Directory.GetFiles(temp).Length);
         }
     }
 
@@ -135,6 +156,57 @@ public class CoreTests
             Assert.Equal("Can't add file missing.jpg to this folder.",
                 Assert.Throws<ImageException>(() => service.SaveNewImageToDbg(Path.Combine(Root, "missing.tmp"), "missing.jpg", folder, null)).Message);
         }
+    }
+
+    [Fact]
+    public void FullTextIndexBatchGoesOnPastAMissingImage()
+    {
+        NHibernateContext.FluentFactory = Factory;
+        using (var session = Factory.OpenSession())
+        {
+            var folder = new FolderService(session, FileUtils.GetPlatformFileUtils()).GetOrCreateFolder("batch");
+            string jpeg = Upload("");
+            File.WriteAllBytes(jpeg, JpegWithExif());
+            int id = new ImageService(session, FileUtils.GetPlatformFileUtils()).SaveNewImageToDbg(jpeg, "batch.jpg", folder, null).Id;
+            Sql("DELETE FROM fulltextsearch WHERE img_id = @p0", id);
+            Assert.False(ImgService.UpdateFullTextIndexForImage(new List<int> { -1, id }));
+            Assert.Contains("batch.jpg", Sql("SELECT text FROM fulltextsearch WHERE img_id = @p0", id));
+        }
+    }
+
+    [Fact]
+    public void FullTextCriterionSortsByRelevanceWithAndWithoutBooleanMode()
+    {
+        using (var session = Factory.OpenSession())
+            foreach (bool booleanMode in new[] { true, false })
+                Assert.Empty(session.CreateCriteria<FullTextSearch>().Add(new FullTextSearchCriterion("Text", "nosuchword", booleanMode, true)).List());
+    }
+
+    [Fact]
+    public void DeletingASetOrAnImageKeepsWhatOthersShare()
+    {
+        string img = Sql("INSERT INTO images (img_loc) VALUES ('shared.jpg'); SELECT LAST_INSERT_ID()");
+        string a = Sql("INSERT INTO buckets (name) VALUES ('a'); SELECT LAST_INSERT_ID()");
+        string b = Sql("INSERT INTO buckets (name) VALUES ('b'); SELECT LAST_INSERT_ID()");
+        Sql("INSERT INTO bucketimages VALUES (@p0, @p2), (@p1, @p2)", a, b, img);
+        using (var session = Factory.OpenSession())
+        {
+            session.Delete(session.Get<VirtualSet>(int.Parse(a)));
+            session.Flush();
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM images i JOIN bucketimages s ON s.img_id = i.img_id WHERE i.img_id = @p0", img));
+            session.Delete(session.Get<ImageDBG>(int.Parse(img)));
+            session.Flush();
+            Assert.Equal("1", Sql("SELECT COUNT(*) FROM buckets WHERE bucket_id = @p0", b));
+        }
+    }
+
+    [Fact]
+    public void AppInfoEqualityIsSymmetricAndTakesNullVersions()
+    {
+        AppInfo plain = new AppInfo { ProgrammVersion = "1.0" }, padded = new AppInfo { ProgrammVersion = " 1.0 " }, none = new AppInfo();
+        Assert.Equal(plain.Equals(padded), padded.Equals(plain));
+        Assert.False(none.Equals(plain));
+        Assert.True(none.Equals(new AppInfo()));
     }
 
     [Fact]
@@ -165,6 +237,7 @@ public class CoreTests
         using (var session = Factory.OpenSession())
         {
             var notifier = UserContext.GetEmailNotifier(session);
+            Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
             var admin = session.Get<User>(1);
             using (SmtpSink.Server.Start(SmtpPort, mailDir))
             {
@@ -178,6 +251,12 @@ public class CoreTests
             session.Close();
             Assert.Throws<ApplicationException>(() => UserContext.GetEmailNotifier(session));
         }
+        using (var session = Factory.OpenSession())
+        {
+            session.BeginTransaction();
+            session.CreateSQLQuery("DELETE FROM configsettings").ExecuteUpdate();
+            Assert.NotNull(UserContext.GetEmailNotifier(session));
+        }
 
         var mails = Directory.GetFiles(mailDir).OrderBy(f => f).Select(File.ReadAllText).ToList();
         Assert.Equal(5, mails.Count);
@@ -189,5 +268,28 @@ public class CoreTests
             Assert.Contains("Subject: " + expected[i].Split('|')[0], mails[i]);
             Assert.Contains(expected[i].Split('|')[1], mails[i]);
         }
+    }
+
+    [Fact]
+    public void LoginAsAnotherUserOrWithAWrongPasswordKeepsNoEarlierRights()
+    {
+        NHibernateContext.FluentFactory = Factory;
+        Sql("DELETE FROM users WHERE users_id = 'bob'; INSERT INTO users (users_id, users_pw, users_active) VALUES ('bob', @p0, 1)", Util.EncodePasswordMD5("bob-pw"));
+        UserContext.Login("admin", "admin");
+        Assert.Contains(UserContext.UserRoles, r => r.Id == UserContext.ROLE_SUPERADMIN_ID);
+        UserContext.Logout();
+        UserContext.Login("bob", "bob-pw");
+        Assert.Empty(UserContext.UserRoles);
+        UserContext.Login("bob", "wrong");
+        Assert.False(UserContext.IsAuthenticated);
+    }
+
+    [Fact]
+    public void PasswordRecoveryStoresTheNewTemporaryPassword()
+    {
+        Sql("DELETE FROM users WHERE users_id = 'carol'; INSERT INTO users (users_id, users_pw, users_active) VALUES ('carol', 'old', 1)");
+        // Util.GetStrongPassword loads System.Web's Membership, so recovery runs in an AppDomain of its own.
+        FileUtilsTests.Run(OwnDomain.RecoverCarol);
+        Assert.Equal("1", Sql("SELECT users_pw <> 'old' AND users_temp_password FROM users WHERE users_id = 'carol'"));
     }
 }
